@@ -1,0 +1,142 @@
+using TellaDor.Services.Telemetry;
+using UnityEngine;
+using Zenject;
+
+namespace TellaDor.HUD
+{
+	public class HCOM_PI_GasolineHandler : GenericPanelHandlerPI
+	{
+		[Inject]
+		private VehicleDynamics.IVehicleService _vehicleService;
+
+		private HDES_TP_Gasoline _descriptor;
+
+		protected NeedleHandler _needleHandler;
+
+		private VehicleDatabase.UserVehicleHelper _userVehicleHelper;
+
+		private GasolineHandler _gasolineHandler;
+
+		private float _engineTemperature;
+
+		private float _fillRate;
+
+		public override void InitializeComponent(IHScreen screen, IHComponentDescriptor descriptor)
+		{
+			_descriptor = (HDES_TP_Gasoline)descriptor;
+			_needleHandler = new NeedleHandler(5f, _telemetryService, coroutineService);
+			if (_vehicleService.IsServiceReady)
+			{
+				_userVehicleHelper = _vehicleService.RemoteStaticInfo;
+			}
+			else
+			{
+				_vehicleService.OnServiceReady += VehicleServiceOnServiceReady;
+			}
+			if (_userVehicleHelper != null)
+			{
+				_gasolineHandler = new GasolineHandler(_descriptor, coroutineService, _userVehicleHelper, _needleHandler);
+				base.InitializeComponent(screen, descriptor);
+				base.Initialized = true;
+			}
+			if (_userVehicleHelper != null && !ObjectUtil.IsNull(_descriptor.EngineTemperatureNeedle.Pivot))
+			{
+				SetDefaultTempValues();
+			}
+		}
+
+		private void VehicleServiceOnServiceReady(TellaDor.Services.IService service)
+		{
+			_vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
+			_userVehicleHelper = _vehicleService.RemoteStaticInfo;
+		}
+
+		private void SetDefaultTempValues()
+		{
+			_descriptor.EngineTemperatureNeedle.MinValue = _userVehicleHelper.MotorVehicle.SerializedSettings.engineTempSettings.minTemp;
+			_descriptor.EngineTemperatureNeedle.MaxValue = _userVehicleHelper.MotorVehicle.SerializedSettings.engineTempSettings.breakdownTemp;
+		}
+
+		protected override void SetInitialValues()
+		{
+			base.SetInitialValues();
+			_gasolineHandler.SetInitialValues();
+		}
+
+		private void OnEngineTemperature(float value)
+		{
+			if (ObjectUtil.IsNull(_descriptor.EngineTemperatureNeedle.Pivot))
+			{
+				return;
+			}
+			if (IsEngineRunning && base.KeyState >= 0)
+			{
+				_gasolineHandler.SetEngineTemperatureNeedle(value);
+			}
+		}
+
+		private void OnFillRate(float value)
+		{
+			if (ObjectUtil.IsNull(_descriptor.FuelNeedle.Pivot))
+			{
+				return;
+			}
+			if (IsEngineRunning && base.KeyState >= 0)
+			{
+				_gasolineHandler.SetFuelNeedle(value);
+			}
+		}
+
+		protected override void OnIgnitionKey(int keyState)
+		{
+			base.KeyState = keyState;
+			if (base.KeyState >= 0)
+			{
+				if ((bool)_descriptor.FuelNeedle.Pivot)
+				{
+					_gasolineHandler.SetFuelNeedle(NeedleValueFor(TelemetryId.FillRate));
+				}
+				if ((bool)_descriptor.EngineTemperatureNeedle.Pivot)
+				{
+					_gasolineHandler.SetEngineTemperatureNeedle(NeedleValueFor(TelemetryId.EngineTemperature));
+				}
+			}
+			else if (base.KeyState == -1)
+			{
+				_gasolineHandler.SetInitialValues();
+			}
+		}
+
+		protected override void OnEngineRunning(bool isEngineRunning)
+		{
+			IsEngineRunning = isEngineRunning;
+			if (IsEngineRunning)
+			{
+				OnIgnitionKey(GetValue(TelemetryId.IgnitionKey, 0));
+			}
+		}
+
+		private void CheckValues()
+		{
+			if ((bool)_descriptor.EngineTemperatureNeedle.Pivot && _telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.EngineTemperature, out var result) && _engineTemperature != result)
+			{
+				_engineTemperature = result;
+				OnEngineTemperature(result);
+			}
+			if ((bool)_descriptor.FuelNeedle.Pivot && _telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.FillRate, out var result2) && _fillRate != result2)
+			{
+				_fillRate = result2;
+				OnFillRate(result2);
+			}
+		}
+
+		protected override void Update()
+		{
+			if (base.Initialized)
+			{
+				base.Update();
+				CheckValues();
+			}
+		}
+	}
+}
