@@ -28,7 +28,7 @@ namespace TellaDor.HUD
             _descriptor = (HDES_TP_DriverDisplay)descriptor;
             _driverDisplay = new DriverDisplay();
             base.InitializeComponent(screen, descriptor);
-            _fuelTank = hae.MainVehicle.Dynamics.GetInteriorComponent<VehicleDynamics.IFuelTank>();
+            _fuelTank = vehicleService.MainVehicle.Dynamics.GetInteriorComponent<VehicleDynamics.IFuelTank>();
 
             _configuration.TryGetValue("Configuration_Language", out string language);
             if (language.ToLower().Equals("en-us"))

@@ -37,13 +37,13 @@ namespace TellaDor.HUD
         {
             _descriptor = (HDES_TP_EngineTemp_Slider)descriptor;
 
-            if (hae.IsServiceReady)
+            if (vehicleService.IsServiceReady)
             {
-                _userVehicleHelper = hae.StaticInfo;
+                _userVehicleHelper = vehicleService.StaticInfo;
             }
             else
             {
-                hae.OnServiceReady += VehicleServiceOnServiceReady;
+                vehicleService.OnServiceReady += VehicleServiceOnServiceReady;
             }
 
             if (_userVehicleHelper != null)
@@ -58,9 +58,9 @@ namespace TellaDor.HUD
 
         private void VehicleServiceOnServiceReady(TellaDor.Services.IService service)
         {
-            hae.OnServiceReady -= VehicleServiceOnServiceReady;
+            vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
 
-            _userVehicleHelper = hae.StaticInfo;
+            _userVehicleHelper = vehicleService.StaticInfo;
         }
 
 

@@ -1,4 +1,3 @@
-using TellaDor.Environment;
 using UnityEngine;
 using UnityEngine.UI;
 using VehicleDatabase;

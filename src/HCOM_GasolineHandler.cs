@@ -41,13 +41,13 @@ namespace TellaDor.HUD
             _descriptor = (HDES_TP_Gasoline)descriptor;
             _needleHandler = new NeedleHandler(5f, databus, coroutineService);
 
-            if (hae.IsServiceReady)
+            if (vehicleService.IsServiceReady)
             {
-                _userVehicleHelper = hae.StaticInfo;
+                _userVehicleHelper = vehicleService.StaticInfo;
             }
             else
             {
-                hae.OnServiceReady += VehicleServiceOnServiceReady;
+                vehicleService.OnServiceReady += VehicleServiceOnServiceReady;
             }
 
             if (_userVehicleHelper != null)
@@ -66,9 +66,9 @@ namespace TellaDor.HUD
 
         private void VehicleServiceOnServiceReady(TellaDor.Services.IService service)
         {
-            hae.OnServiceReady -= VehicleServiceOnServiceReady;
+            vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
 
-            _userVehicleHelper = hae.StaticInfo;
+            _userVehicleHelper = vehicleService.StaticInfo;
         }
 
         protected override void SetInitialValues()

@@ -18,13 +18,13 @@ namespace TellaDor.HUD
         {
             _descriptor = (HDES_TP_PressionHeatBatteryOthers)descriptor;
 
-            if (VehicleService.IsServiceReady)
+            if (vehicleService.IsServiceReady)
             {
-                _userVehicleHelper = VehicleService.StaticInfo;
+                _userVehicleHelper = vehicleService.StaticInfo;
             }
             else
             {
-                VehicleService.OnServiceReady += VehicleServiceOnServiceReady;
+                vehicleService.OnServiceReady += VehicleServiceOnServiceReady;
             }
 
             if (_userVehicleHelper != null)
@@ -39,8 +39,8 @@ namespace TellaDor.HUD
 
         private void VehicleServiceOnServiceReady(TellaDor.Services.IService service)
         {
-            VehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
-            _userVehicleHelper = VehicleService.StaticInfo;
+            vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
+            _userVehicleHelper = vehicleService.StaticInfo;
         }
 
         protected override void SubscribeToBus()

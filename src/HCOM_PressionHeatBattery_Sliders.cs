@@ -13,13 +13,13 @@ namespace TellaDor.HUD
         {
             _descriptor = (HDES_TP_PressionHeatBattery_Sliders)descriptor;
 
-            if (VehicleService.IsServiceReady)
+            if (vehicleService.IsServiceReady)
             {
-                _userVehicleHelper = VehicleService.StaticInfo;
+                _userVehicleHelper = vehicleService.StaticInfo;
             }
             else
             {
-                VehicleService.OnServiceReady += VehicleServiceOnServiceReady;
+                vehicleService.OnServiceReady += VehicleServiceOnServiceReady;
             }
 
             if (_userVehicleHelper != null)
@@ -32,8 +32,8 @@ namespace TellaDor.HUD
 
         private void VehicleServiceOnServiceReady(TellaDor.Services.IService service)
         {
-            VehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
-            _userVehicleHelper = VehicleService.StaticInfo;
+            vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
+            _userVehicleHelper = vehicleService.StaticInfo;
         }
 
         protected override void SubscribeToBus()

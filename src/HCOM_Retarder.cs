@@ -45,11 +45,13 @@ namespace TellaDor.HUD
         protected override void DisplayIndicators(bool state)
         {
             OnRetarder(new DataBusObject(DataBusKey.Retarder, GetValue(DataBusKey.Retarder, 0)));
+            OnRetarderTorque(new DataBusObject(DataBusKey.RetarderTorque, GetValue(DataBusKey.RetarderTorque, 0)));
         }
 
         protected override void ForceDisplayIndicators(bool state)
         {
             OnRetarder(new DataBusObject(DataBusKey.Retarder, state ? 5 : 0));
+            OnRetarderTorque(new DataBusObject(DataBusKey.RetarderTorque, state ? 1 : 0));
         }
 
         private void OnRetarder(DataBusObject obj)

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace TellaDor.Services
+{
+    public static class CoroutineUtils
+    {
+        public static float WaitForSeconds(float seconds)
+        {
+            return Time.time + seconds;
+        }
+
+        public static float WaitForTheNextFrame()
+        {
+            return Time.time;
+        }
+    }
+}

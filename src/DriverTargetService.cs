@@ -1,0 +1,11 @@
+namespace TellaDor.Services
+{
+    public class DriverTargetService : IDriverTargetService
+    {
+        public enum TargetKey
+        {
+            Speedometer,
+            Tachometer
+        }
+    }
+}

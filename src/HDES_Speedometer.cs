@@ -1,0 +1,6 @@
+namespace TellaDor.HUD
+{
+    public class HDES_Speedometer : HDES_Dashboard
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace TellaDor.HUD
+{
+    public class HDES_TP_Gasoline : AbstractHComponentDescriptor
+    {
+        public Needle FuelNeedle;
+        public Needle EngineTemperatureNeedle;
+    }
+}

@@ -1,0 +1,7 @@
+namespace TellaDor.Configuration
+{
+    public interface IConfiguration
+    {
+        bool TryGetValue<T>(string key, out T value);
+    }
+}

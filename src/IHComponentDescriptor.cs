@@ -1,0 +1,6 @@
+namespace TellaDor.HUD
+{
+    public interface IHComponentDescriptor
+    {
+    }
+}

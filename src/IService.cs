@@ -1,0 +1,11 @@
+namespace TellaDor.Services
+{
+    public delegate void ServiceReady(IService service);
+
+    public interface IService
+    {
+        bool IsServiceReady { get; }
+
+        event ServiceReady OnServiceReady;
+    }
+}

@@ -1,0 +1,40 @@
+namespace TellaDor.Services.Telemetry
+{
+    /// <summary>The remote vehicle's values that reach the observer panel, each a float.</summary>
+    public enum TelemetryId
+    {
+        IgnitionKey,
+        MotorStatus,
+        Velocity,
+        RPM,
+        BrakePressure,
+        BrakePedal,
+        EngineTemperature,
+        FillRate,
+        EnginePower,
+        MotorOilTem,
+        MotorOilPressure,
+        BatteryLevel,
+        Odometer,
+        Autonomy,
+        DistanceTraveled,
+        AverageVelocity,
+        TimeTravelInSeconds,
+        SufficientSpeed,
+        SufficientMeanSpeed,
+        FuelConsumption,
+        AverageFuelConsumption,
+        GearShift,
+        GearInSecuencial,
+        AutomaticGear,
+        IsAutomatic,
+        IsManual,
+        IsPreselectedGear,
+        IsGearboxShifting,
+        IsTemporalMode,
+        Retarder,
+        RetarderTorque,
+        Transfer,
+        DifferentialLock
+    }
+}

@@ -1,0 +1,93 @@
+using System.IO;
+using TellaDor;
+using TellaDor.Configuration;
+using TellaDor.HUD;
+using TellaDor.Services;
+using TellaDor.Services.Telemetry;
+using UnityEngine;
+using UnityEngine.UI;
+using VehicleDatabase;
+using VehicleDynamics;
+using Xunit;
+using Zenject;
+
+namespace HudTests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void HScreenStartsAnAirPressureGaugeThatFollowsTheBus()
+        {
+            PlayerLoop.Reset();
+            var dataBus = new DataBusService();
+            var vehicleService = new VehicleService();
+            vehicleService.Load(new UserVehicleHelper(), new Vehicle());
+            var services = new GameObject("Services");
+            var container = new DiContainer();
+            container.BindInstance<IDataBusService>(dataBus);
+            container.BindInstance<IVehicleService>(vehicleService);
+            container.BindInstance<ICoroutineService>(services.AddComponent<CoroutineService>());
+
+            var screen = new GameObject("Screen");
+            screen.AddComponent<HScreen>();
+            var widget = new GameObject("AirPressure");
+            widget.transform.SetParent(screen.transform);
+            var layout = widget.AddComponent<HDES_TP_AirPressure>();
+            var pivot = new GameObject("Pivot").AddComponent<Image>().transform;
+            layout.AirPressureMainNeedle = new AbstractHComponentDescriptor.Needle { Pivot = pivot, MaxValue = 10f, MaxAngle = -180f };
+            layout.AirPressureSecondaryNeedle = new AbstractHComponentDescriptor.Needle();
+            widget.AddComponent<HCOM_AirPressure>();
+
+            container.InjectGameObject(services);
+            container.InjectGameObject(screen);
+            PlayerLoop.Frame(1f / 60f);
+            dataBus.Write(DataBusKey.IgnitionKey, 0);
+            dataBus.Write(DataBusKey.EngineRunning, true);
+            dataBus.Write(DataBusKey.BrakePressure, 5f);
+            for (int frame = 0; frame < 180; frame++)
+                PlayerLoop.Frame(1f / 60f);
+
+            var needleHandler = new NeedleHandler(5f, dataBus, null);
+            float expected = needleHandler.CalculateRotation(layout.AirPressureMainNeedle, 5f);
+            Assert.Equal(-90f, expected);
+            Assert.InRange(needleHandler.KeepAngleInBounds(pivot.localEulerAngles.z), expected - 0.1f, expected + 0.1f);
+        }
+
+        [Fact]
+        public void TheExampleDashboardFollowsItsScript()
+        {
+            string output = HostScript.Run(File.ReadAllText(Path.Combine(RepositoryRoot(), "examples", "dashboard.txt")));
+
+            Assert.DoesNotContain("not done", output);
+            string[] panels = output.Split("HCOM_AirPressure:");
+            Assert.Equal(5, panels.Length);
+            Assert.Contains("MainPressureTelltale: on", panels[2]);
+            Assert.Contains("RetarderLevels: [on, on, on, on, on]", panels[2]);
+            Assert.Contains("AirPressureMainNeedle: -143.9deg", panels[3]);
+            Assert.Contains("AirPressureSecondaryNeedle: -125.9deg", panels[3]);
+            Assert.Contains("RetarderLevels: [on, on, on, off, off]", panels[3]);
+            Assert.Contains("RetarderTextLevel: \"3\"", panels[3]);
+            Assert.Contains("RetarderTorque: on", panels[3]);
+            Assert.Contains("AirPressureMainNeedle: -0.1deg", panels[4]);
+            Assert.Contains("RetarderTorque: off", panels[4]);
+        }
+
+        [Fact]
+        public void ALineThatCannotBeDoneIsNamedAndTheScriptGoesOn()
+        {
+            string output = HostScript.Run("widget HCOM_Nothing HDES_TP_Retarder\nwidget HCOM_Retarder HDES_TP_Retarder\nstart\nbus Speed 3\nbus Retarder 2\nbus IgnitionKey 0\nbus EngineRunning true\nwait 3\nshow\n");
+
+            Assert.Contains("line 1: 'widget HCOM_Nothing HDES_TP_Retarder' not done: unknown AbstractHComponent type 'HCOM_Nothing'", output);
+            Assert.Contains("line 4: 'bus Speed 3' not done: unknown data bus key 'Speed'", output);
+            Assert.Contains("RetarderLevels: [on, on, off, off, off]", output);
+        }
+
+        internal static string RepositoryRoot()
+        {
+            string directory = System.AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(directory, "README.md")))
+                directory = Path.GetDirectoryName(directory);
+            return directory;
+        }
+    }
+}
