@@ -110,6 +110,7 @@ namespace TellaDor.HUD
             _needleHandler = new NeedleHandler(5, databus, coroutineService);
             
             _fakeNeedles.InitialState(_needleHandler);
+            Initialized = true;
         }
 
         protected override void SubscribeToBus()
@@ -167,6 +168,7 @@ namespace TellaDor.HUD
             _fakeSliders = new FakeSliders(_descriptor);
             
             _fakeSliders.InitialState();
+            Initialized = true;
         }
 
         protected override void SubscribeToBus()
