@@ -112,7 +112,7 @@ namespace TellaDor.HUD
 
             if (IsEngineRunning && KeyState >= 0)
             {
-                var value = GetValue(TelemetryId.MotorOilTem, 0);
+                var value = GetValue(TelemetryId.MotorOilTem, 0f);
                 _pressionHeatBatteryHandlerSliders.SetHeatSlider(value);
             }
         }
@@ -133,7 +133,7 @@ namespace TellaDor.HUD
 
             if (IsEngineRunning && KeyState >= 0)
             {
-                var value = GetValue(TelemetryId.MotorOilPressure, 0);
+                var value = GetValue(TelemetryId.MotorOilPressure, 0f);
                 _pressionHeatBatteryHandlerSliders.SetBarSlider(value);
             }
         }
