@@ -57,7 +57,7 @@ namespace TellaDor.HUD
         }
         void SetBattLevel()
         {
-            _handler.SetBattLevel(System.Math.Abs((int)databus.Read<float>(DataBusKey.BatteryLevel)));
+            _handler.SetBattLevel(System.Math.Abs(databus.Read<float>(DataBusKey.BatteryLevel)));
         }
 
         void SetBattTemp()

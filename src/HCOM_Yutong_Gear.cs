@@ -67,6 +67,7 @@ namespace TellaDor.HUD
         protected override void OnEngineRunning(DataBusObject dataBusObject)
         {
             IsEngineRunning = (bool)dataBusObject.Value;
+            _gearHandler.IsEngineRunning = IsEngineRunning;
             _gearHandler.SetAutomaticGear();
         }
 
