@@ -8,6 +8,7 @@ namespace TellaDor.HUD
         {
             _descLights = GetComponent<HDES_PP_Lights>();
             base.InitializeComponent(screen, descriptor);
+            Initialized = true;
         }
 
         protected override void InitDict()
