@@ -1,5 +1,6 @@
 // Stand-in for the simulator's scene replay (the recording of the scene; not this program's code): a recording of a given
 // length in seconds that plays in real time.
+using System;
 using TellaDor.Services;
 using UnityEngine;
 
@@ -9,8 +10,11 @@ namespace SceneReplay
     {
         public event ReplayProgress OnReplayProgress;
 
+        // Kept in double, as Time is, so that frames of 1/60 s add up to whole seconds without drift.
+        private double _replayTime;
+
         public bool IsPlaying { get; private set; }
-        public float CurrentReplayTime { get; private set; }
+        public float CurrentReplayTime { get { return (float)_replayTime; } }
         public float LastReplayTime { get; set; }
 
         public float CurrentReplayNormalized
@@ -36,7 +40,7 @@ namespace SceneReplay
 
         public void RewindToIndex(float normalized)
         {
-            CurrentReplayTime = GetRealTimeCurrentPositionSlider(normalized);
+            _replayTime = GetRealTimeCurrentPositionSlider(normalized);
         }
 
         public float GetRealTimeCurrentPositionSlider(float normalized)
@@ -48,8 +52,8 @@ namespace SceneReplay
         {
             if (!IsPlaying) return;
 
-            CurrentReplayTime = Mathf.Clamp(CurrentReplayTime + Time.deltaTime, 0f, LastReplayTime);
-            if (CurrentReplayTime >= LastReplayTime)
+            _replayTime = Math.Min(_replayTime + Time.deltaTime, LastReplayTime);
+            if (_replayTime >= LastReplayTime)
             {
                 IsPlaying = false;
                 OnReplayProgress?.Invoke(1f);
