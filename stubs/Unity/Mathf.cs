@@ -17,28 +17,12 @@ namespace UnityEngine
 
         public static float Clamp(float value, float min, float max)
         {
-            if (value < min)
-            {
-                return min;
-            }
-            if (value > max)
-            {
-                return max;
-            }
-            return value;
+            return value < min ? min : value > max ? max : value;
         }
 
         public static int Clamp(int value, int min, int max)
         {
-            if (value < min)
-            {
-                return min;
-            }
-            if (value > max)
-            {
-                return max;
-            }
-            return value;
+            return value < min ? min : value > max ? max : value;
         }
     }
 }
