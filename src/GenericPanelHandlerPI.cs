@@ -14,7 +14,8 @@ namespace TellaDor.HUD
 
         protected override void ShowCurrentState()
         {
-            OnEngineRunning(_motorRunning = MotorRunning());
+            if (_motorRunning = MotorRunning())
+                OnEngineRunning(true);
             OnIgnitionKey(_ignitionKey = GetValue(TelemetryId.IgnitionKey, -1));
         }
 

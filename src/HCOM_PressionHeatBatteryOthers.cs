@@ -77,8 +77,8 @@ namespace TellaDor.HUD
         protected override void ForceDisplayIndicators(bool state)
         {
             base.ForceDisplayIndicators(state);
-            OnOilLevel(new DataBusObject(DataBusKey.OilLevel, GetValue(DataBusKey.OilLevel, state ? 6 : 0)));
-            OnBatteryLevel(new DataBusObject(DataBusKey.BatteryLevel, GetValue(DataBusKey.BatteryLevel, state ? 6 : 0)));
+            OnOilLevel(new DataBusObject(DataBusKey.OilLevel, state ? 6 : 0));
+            OnBatteryLevel(new DataBusObject(DataBusKey.BatteryLevel, state ? 6 : 0));
         }
 
         protected override void OnEngineRunning(DataBusObject dataBusObject)

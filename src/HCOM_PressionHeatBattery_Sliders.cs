@@ -70,8 +70,8 @@ namespace TellaDor.HUD
         protected override void ForceDisplayIndicators(bool state)
         {
             base.ForceDisplayIndicators(state);
-            OnOilLevel(new DataBusObject(DataBusKey.OilLevel, GetValue(DataBusKey.OilLevel, state ? 6f : 0f)));
-            OnBatteryLevel(new DataBusObject(DataBusKey.BatteryLevel, GetValue(DataBusKey.BatteryLevel, state ? 6f : 0f)));
+            OnOilLevel(new DataBusObject(DataBusKey.OilLevel, state ? 6f : 0f));
+            OnBatteryLevel(new DataBusObject(DataBusKey.BatteryLevel, state ? 6f : 0f));
         }
 
         protected override void OnEngineRunning(DataBusObject dataBusObject)

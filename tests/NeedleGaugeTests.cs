@@ -28,18 +28,19 @@ namespace HudTests
         public void FakeNeedlesShowTheKeyPositionsAndTheBrakePedalWhileTheEngineRuns()
         {
             string[] shows = Shows(HostScript.Run(
-                "widget HCOM_FakeNeedles HDES_TP_FakeNeedles\nwidget HCOM_PI_FakeNeedles HDES_TP_FakeNeedles\nstart\n"
+                "widget HCOM_FakeNeedles HDES_TP_FakeNeedles\nwidget HCOM_PI_FakeNeedles HDES_TP_FakeNeedles\nstart\nwait 3\nshow\n"
                 + "bus IgnitionKey 0\ntelemetry IgnitionKey 0\nwait 3\nshow\n"
                 + "bus IgnitionKey 1\ntelemetry IgnitionKey 1\nwait 3\nshow\n"
                 + "bus EngineRunning true\ntelemetry MotorStatus 1\nbus IgnitionKey 0\ntelemetry IgnitionKey 0\n"
                 + "bus BrakePedal 0.5\ntelemetry BrakePedal 0.5\nwait 3\nshow\n"
                 + "bus IgnitionKey -1\ntelemetry IgnitionKey -1\nwait 3\nshow\n"), "HCOM_FakeNeedles");
 
-            Assert.Equal(4, shows.Length);
-            AssertBoth(shows[0], "AmmeterNeedle: -59.3deg", "BrakePressureNeedle: 0deg", "DieselExhaustNeedle: 0deg");
-            AssertBoth(shows[1], "AmmeterNeedle: -89.9deg", "BrakePressureNeedle: -8.9deg", "DieselExhaustNeedle: -152.9deg");
-            AssertBoth(shows[2], "AmmeterNeedle: -89.9deg", "BrakePressureNeedle: -71.9deg", "DieselExhaustNeedle: -152.9deg");
-            AssertBoth(shows[3], "AmmeterNeedle: -0.1deg", "BrakePressureNeedle: -0.1deg", "DieselExhaustNeedle: -0.1deg");
+            Assert.Equal(5, shows.Length);
+            AssertBoth(shows[0], "AmmeterNeedle: 0deg", "BrakePressureNeedle: 0deg", "DieselExhaustNeedle: 0deg");
+            AssertBoth(shows[1], "AmmeterNeedle: -59.3deg", "BrakePressureNeedle: 0deg", "DieselExhaustNeedle: 0deg");
+            AssertBoth(shows[2], "AmmeterNeedle: -89.9deg", "BrakePressureNeedle: -8.9deg", "DieselExhaustNeedle: -152.9deg");
+            AssertBoth(shows[3], "AmmeterNeedle: -89.9deg", "BrakePressureNeedle: -71.9deg", "DieselExhaustNeedle: -152.9deg");
+            AssertBoth(shows[4], "AmmeterNeedle: -0.1deg", "BrakePressureNeedle: -0.1deg", "DieselExhaustNeedle: -0.1deg");
         }
 
         [Fact]

@@ -101,7 +101,7 @@ namespace HudTests
             Assert.Equal(Twins(pi, Oil("0", "0", 4, 5)), shows[1]);
             Assert.Equal(Twins(pi, Oil("90.5", "3.5", 4, 5)), shows[2]);
             Assert.Equal(Oil("90.5", "3.5", 2, 2) + pi + ":\n" + Oil("90.5", "3.5", 4, 5), shows[3]);
-            Assert.Equal(Oil("0", "0", 2, 2) + pi + ":\n" + Oil("0", "0", 0, 0), shows[4]);
+            Assert.Equal(Oil("0", "0", 0, 0) + pi + ":\n" + Oil("0", "0", 0, 0), shows[4]);
         }
 
         [Fact]

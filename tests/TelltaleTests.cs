@@ -55,10 +55,10 @@ namespace HudTests
         }
 
         [Fact]
-        public void LightTelltalesFollowTheBusAndTheBlinkersFollowItEveryFrame()
+        public void LightTelltalesFollowTheBusAndTheBlinkersFollowItEveryFrameButInTheSelfTest()
         {
             string output = HostScript.Run("widget PPLightsHandler HDES_PP_Lights\nstart\nbus BeamLights true\nbus LeftBlinkerLights true\nwait 0.1\nshow\n"
-                + "bus EngineRunning true\nbus IgnitionKey 1\nwait 0.1\nshow\n"
+                + "bus IgnitionKey 0\nwait 1\nshow\nwait 1.1\nbus EngineRunning true\nbus IgnitionKey 1\nwait 0.1\nshow\n"
                 + "bus RearFogLights true\nbus WarningLights true\nbus FullBeamLights true\nbus PositionLights true\n"
                 + "bus LeftBlinkerLights false\nbus RightBlinkerLights true\nwait 0.1\nshow\n"
                 + "bus EngineRunning false\nbus IgnitionKey -1\nwait 0.1\nshow\n");
@@ -66,6 +66,7 @@ namespace HudTests
             Assert.Equal(new[]
             {
                 "PPLightsHandler: off off off off off off off off",
+                "PPLightsHandler: on on on on on on on on",
                 "PPLightsHandler: on off off off off off on off",
                 "PPLightsHandler: on off on on on on off on",
                 "PPLightsHandler: off off off off off off off off",
