@@ -21,7 +21,10 @@ namespace TellaDor.HUD
 
         protected override void ShowCurrentState()
         {
-            OnEngineRunning(new DataBusObject(DataBusKey.EngineRunning, GetValue(DataBusKey.EngineRunning, false)));
+            bool isEngineRunning = GetValue(DataBusKey.EngineRunning, false);
+            if (isEngineRunning)
+                KeyState = GetValue(DataBusKey.IgnitionKey, -1);
+            OnEngineRunning(new DataBusObject(DataBusKey.EngineRunning, isEngineRunning));
             OnIgnitionKey(new DataBusObject(DataBusKey.IgnitionKey, GetValue(DataBusKey.IgnitionKey, -1)));
         }
 

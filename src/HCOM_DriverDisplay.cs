@@ -82,6 +82,9 @@ namespace TellaDor.HUD
 
         void SetDatabusValues(bool state)
         {
+            _sufficientSpeed = GetValue(DataBusKey.SufficientSpeed, false);
+            _sufficientMeanSpeed = GetValue(DataBusKey.SufficientMeanSpeed, false);
+
             if (ObjectUtil.IsNotNull(_descriptor.BrandLogo))
             {
                 var images = _descriptor.BrandLogo.GetComponentsInChildren<Image>();

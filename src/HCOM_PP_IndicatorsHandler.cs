@@ -26,6 +26,13 @@ namespace TellaDor.HUD
             Initialized = true;
         }
 
+        public override void ShowComponent(object screenData)
+        {
+            TransferPosition(new DataBusObject(DataBusKey.Transfer, GetValue(DataBusKey.Transfer, VehicleDynamics.TransferState.TwoH)));
+            LockPosition(new DataBusObject(DataBusKey.DifferentialLock, GetValue(DataBusKey.DifferentialLock, false)));
+            base.ShowComponent(screenData);
+        }
+
         protected override void InitDict()
         {
             AddSprite(DataBusKey.DifferentialLock, _descriptor.Differential);

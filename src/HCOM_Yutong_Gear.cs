@@ -32,6 +32,7 @@ namespace TellaDor.HUD
         protected override void SetInitialValues()
         {
             base.SetInitialValues();
+            AutomaticGear = GetValue<int>(DataBusKey.AutomaticGear, 3);
         }
 
         protected override void SubscribeToBus()

@@ -73,6 +73,25 @@ namespace HudTests
         }
 
         [Fact]
+        public void PanelsShownWhileTheVehicleRunsComeUpInItsState()
+        {
+            string output = HostScript.Run("widget HCOM_PressionHeatBatteryOthers HDES_TP_PressionHeatBatteryOthers\n"
+                + "widget HCOM_PressionHeatBattery_Sliders HDES_TP_PressionHeatBattery_Sliders\nset heatSlider.maxValue 150\nset barSlider.maxValue 10\n"
+                + "widget HCOM_Yutong_Gear HDES_Yutong_Gear\nwidget HCOM_PP_IndicatorsHandler HDES_PP_Indicators\nwidget HCOM_DriverDisplay HDES_TP_DriverDisplay\n"
+                + "bus IgnitionKey 1\nbus EngineRunning true\nbus MotorOilTem 90.0\nbus MotorOilPressure 4.5\nbus AutomaticGear 4\n"
+                + "bus Transfer FourH\nbus DifferentialLock true\nbus SufficientMeanSpeed true\nbus SufficientSpeed true\nbus Autonomy 450.0\n"
+                + "vehicle FuelTank.Consumption 24.5\nstart\nwait 5\nshow\n");
+
+            Assert.Contains("HeatNeedle: -161.9deg\n  BarNeedle: -8deg", output);
+            Assert.Contains("heatSlider: 90\n  barSlider: 4.5", output);
+            Assert.Contains("gears: [on, off, off, off, off]", output);
+            Assert.Contains("WheelFL: on\n  WheelFR: on\n  WheelBL: on\n  WheelBR: on\n  Transfer2H: off\n  Transfer4H: on\n"
+                + "  Transfer4L: off\n  Block1: on\n  Block2: off\n  Differential: on", output);
+            Assert.Contains("AutonomyText: \"450\"", output);
+            Assert.Contains("CurrentFuelConsumptionText: \"24.5\"", output);
+        }
+
+        [Fact]
         public void ALineThatCannotBeDoneIsNamedAndTheScriptGoesOn()
         {
             string output = HostScript.Run("widget HCOM_Nothing HDES_TP_Retarder\nwidget HCOM_Retarder HDES_TP_Retarder\nstart\nbus Speed 3\nbus Retarder 2\nbus IgnitionKey 0\nbus EngineRunning true\nwait 3\nshow\n");
