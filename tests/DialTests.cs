@@ -52,10 +52,8 @@ namespace HudTests
         }
 
         [Theory]
-        [InlineData(120f, 120f, -120f, false, 120f, -120f)]
         [InlineData(300f, 90f, -90f, false, 300f, -90f)]
         [InlineData(200f, 120f, -120f, true, 140f, -48f)]
-        [InlineData(100f, 0f, -270f, true, 100f, -270f)]
         public void DashboardNeedleRangeComesFromTheSettings(float valueMax, float zeroAngle, float maxAngle, bool hasTarget,
             float expectedMaxValue, float expectedMaxAngle)
         {

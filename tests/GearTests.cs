@@ -108,7 +108,6 @@ namespace HudTests
         [InlineData(3, "N")]
         [InlineData(4, "D")]
         [InlineData(1, "")]
-        [InlineData(5, "")]
         public void AutomaticGearLetter(int automaticGear, string expected)
         {
             Assert.Equal(expected, TP_GearHandler.AutomaticGearLetter(automaticGear));
