@@ -38,7 +38,7 @@ namespace TellaDor.HUD
             ShowCurrentState();
         }
 
-        /// <summary>Calls OnEngineRunning, then OnIgnitionKey, with the current values; a running engine hears its key first.</summary>
+        /// <summary>OnEngineRunning, then OnIgnitionKey, with the current values (a running engine knows its key; PI: only a running motor is heard).</summary>
         protected abstract void ShowCurrentState();
 
         protected abstract T GetValue<T>(TKey key, T defaultValue);
