@@ -22,10 +22,11 @@ namespace TellaDor.HUD
         protected override void ShowCurrentState()
         {
             bool isEngineRunning = GetValue(DataBusKey.EngineRunning, false);
+            int keyState = GetValue(DataBusKey.IgnitionKey, -1);
             if (isEngineRunning)
-                KeyState = GetValue(DataBusKey.IgnitionKey, -1);
+                KeyState = keyState;
             OnEngineRunning(new DataBusObject(DataBusKey.EngineRunning, isEngineRunning));
-            OnIgnitionKey(new DataBusObject(DataBusKey.IgnitionKey, GetValue(DataBusKey.IgnitionKey, -1)));
+            OnIgnitionKey(new DataBusObject(DataBusKey.IgnitionKey, keyState));
         }
 
         protected virtual void SubscribeToBus()
