@@ -4,7 +4,7 @@ namespace TellaDor.HUD
 {
     public abstract class AbstractHComponent : MonoBehaviour
     {
-        public IHScreen Screen { get; private set; }
+        public IHScreen Screen { get; protected set; }
         public IHComponentDescriptor Descriptor { get; private set; }
 
         public virtual string ComponentID

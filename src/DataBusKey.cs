@@ -12,6 +12,8 @@ namespace TellaDor
         EngineTemperature,      // float
         FillRate,               // float
         EnginePower,            // float
+        EnergyPerHour,          // float: kWh/h
+        EnergyPerKm,            // float: kWh/km
         MotorOilTem,            // float
         MotorOilPressure,       // float
         OilLevel,               // int or float, as the panel reads it

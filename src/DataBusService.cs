@@ -52,5 +52,11 @@ namespace TellaDor.Services
             _onWrite.TryGetValue(key, out var callbacks);
             _onWrite[key] = callbacks + callback;
         }
+
+        public void UnsubscribeOnWriteValue(DataBusKey key, Action<DataBusObject> callback)
+        {
+            if (_onWrite.TryGetValue(key, out var callbacks))
+                _onWrite[key] = callbacks - callback;
+        }
     }
 }

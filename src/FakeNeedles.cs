@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using TellaDor.Services;
 using TellaDor.Services.Telemetry;
 using UnityEngine;
@@ -10,6 +11,9 @@ namespace TellaDor.HUD
         private readonly HDES_TP_FakeNeedles _descriptor;
         protected IInputService _inputService;
         protected ICoroutineService _coroutineService;
+        private IEnumerator<float> _ammeterCoroutine;
+        private IEnumerator<float> _brakePressureCoroutine;
+        private IEnumerator<float> _dieselExhaustCoroutine;
 
         private float AmmeterMidValue = 0;
         private float DieselExhaustMidValue = 0;
@@ -25,17 +29,20 @@ namespace TellaDor.HUD
         {
             if (ObjectUtil.IsNotNull(_descriptor.AmmeterNeedle.Pivot))
             {
-                _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.AmmeterNeedle, () => 0));
+                _coroutineService.StopCoroutine(this, _ammeterCoroutine);
+                _ammeterCoroutine = _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.AmmeterNeedle, () => 0));
 
                 AmmeterMidValue = CalculatePercentageValue(_descriptor.AmmeterNeedle, 50);
             }
             if (ObjectUtil.IsNotNull(_descriptor.BrakePressureNeedle.Pivot))
             {
-                _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.BrakePressureNeedle, () => 0));
+                _coroutineService.StopCoroutine(this, _brakePressureCoroutine);
+                _brakePressureCoroutine = _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.BrakePressureNeedle, () => 0));
             }
             if (ObjectUtil.IsNotNull(_descriptor.DieselExhaustNeedle.Pivot))
             {
-                _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.DieselExhaustNeedle, () => 0));
+                _coroutineService.StopCoroutine(this, _dieselExhaustCoroutine);
+                _dieselExhaustCoroutine = _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.DieselExhaustNeedle, () => 0));
 
                 DieselExhaustMidValue = CalculatePercentageValue(_descriptor.DieselExhaustNeedle, 85);
             }
@@ -53,13 +60,15 @@ namespace TellaDor.HUD
 
                 value = value * (max - min) + min;
                 
-                _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.BrakePressureNeedle, () => value));
+                _coroutineService.StopCoroutine(this, _brakePressureCoroutine);
+                _brakePressureCoroutine = _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.BrakePressureNeedle, () => value));
 
                 return;
             }
             if (ObjectUtil.IsNotNull(_descriptor.BrakePressureNeedle.Pivot) && !isEngineRunning)
             {
-                _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.BrakePressureNeedle, () => CalculatePercentageValue(_descriptor.BrakePressureNeedle, 5)));
+                _coroutineService.StopCoroutine(this, _brakePressureCoroutine);
+                _brakePressureCoroutine = _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.BrakePressureNeedle, () => CalculatePercentageValue(_descriptor.BrakePressureNeedle, 5)));
             }
         }
 
@@ -69,22 +78,26 @@ namespace TellaDor.HUD
             {
                 if (ObjectUtil.IsNotNull(_descriptor.AmmeterNeedle.Pivot))
                 {
-                    _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.AmmeterNeedle, () => AmmeterMidValue));
+                    _coroutineService.StopCoroutine(this, _ammeterCoroutine);
+                    _ammeterCoroutine = _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.AmmeterNeedle, () => AmmeterMidValue));
                 }
                 if (ObjectUtil.IsNotNull(_descriptor.BrakePressureNeedle.Pivot))
                 {
-                    _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.BrakePressureNeedle, () => CalculatePercentageValue(_descriptor.BrakePressureNeedle, 5)));
+                    _coroutineService.StopCoroutine(this, _brakePressureCoroutine);
+                    _brakePressureCoroutine = _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.BrakePressureNeedle, () => CalculatePercentageValue(_descriptor.BrakePressureNeedle, 5)));
                 }
                 if (ObjectUtil.IsNotNull(_descriptor.DieselExhaustNeedle.Pivot))
                 {
-                    _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.DieselExhaustNeedle, () => DieselExhaustMidValue));
+                    _coroutineService.StopCoroutine(this, _dieselExhaustCoroutine);
+                    _dieselExhaustCoroutine = _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.DieselExhaustNeedle, () => DieselExhaustMidValue));
                 }
             }
             else if(_keyState == 0 && !isEngineRunning)
             {
                 if (ObjectUtil.IsNotNull(_descriptor.AmmeterNeedle.Pivot))
                 {
-                    _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.AmmeterNeedle, () => CalculatePercentageValue(_descriptor.AmmeterNeedle, 33)));
+                    _coroutineService.StopCoroutine(this, _ammeterCoroutine);
+                    _ammeterCoroutine = _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.AmmeterNeedle, () => CalculatePercentageValue(_descriptor.AmmeterNeedle, 33)));
                 }
             }
             else if (_keyState == -1)

@@ -10,6 +10,8 @@ namespace TellaDor.HUD
         private TellaDor.Services.ICoroutineService _coroutineService;
         private UserVehicleHelper _userVehicleHelper;
         private NeedleHandler _needleHandler;
+        private IEnumerator<float> _engineTemperatureCoroutine;
+        private IEnumerator<float> _fuelCoroutine;
 
         public GasolineHandler(HDES_TP_Gasoline descriptor, TellaDor.Services.ICoroutineService coroutineService, UserVehicleHelper userVehicleHelper, NeedleHandler needleHandler)
         {
@@ -33,18 +35,20 @@ namespace TellaDor.HUD
 
         internal void SetEngineTemperatureNeedle(float value)
         {
+            _coroutineService.StopCoroutine(this, _engineTemperatureCoroutine);
             if (_userVehicleHelper.HudData.keepHeatAngleInBounds)
-                _coroutineService.StartCoroutine(this, SimulatedRotation(_descriptor.EngineTemperatureNeedle, () => value));
+                _engineTemperatureCoroutine = _coroutineService.StartCoroutine(this, SimulatedRotation(_descriptor.EngineTemperatureNeedle, () => value));
             else
-                _coroutineService.StartCoroutine(this, SimulatedReverseRotation(_descriptor.EngineTemperatureNeedle, () => value));
+                _engineTemperatureCoroutine = _coroutineService.StartCoroutine(this, SimulatedReverseRotation(_descriptor.EngineTemperatureNeedle, () => value));
         }
 
         internal void SetFuelNeedle(float value)
         {
+            _coroutineService.StopCoroutine(this, _fuelCoroutine);
             if (_userVehicleHelper.HudData.keepGasolineAngleInBounds)
-                _coroutineService.StartCoroutine(this, SimulatedRotation(_descriptor.FuelNeedle, () => value));
+                _fuelCoroutine = _coroutineService.StartCoroutine(this, SimulatedRotation(_descriptor.FuelNeedle, () => value));
             else
-                _coroutineService.StartCoroutine(this, SimulatedReverseRotation(_descriptor.FuelNeedle, () => value));
+                _fuelCoroutine = _coroutineService.StartCoroutine(this, SimulatedReverseRotation(_descriptor.FuelNeedle, () => value));
         }
 
         private IEnumerator<float> SimulatedReverseRotation(AbstractHComponentDescriptor.Needle needle, System.Func<float> value)

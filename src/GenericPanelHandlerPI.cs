@@ -14,8 +14,8 @@ namespace TellaDor.HUD
 
         protected override void ShowCurrentState()
         {
-            if (_motorRunning = MotorRunning())
-                OnEngineRunning(true);
+            if ((_motorRunning = MotorRunning()) || IsEngineRunning)
+                OnEngineRunning(_motorRunning);
             OnIgnitionKey(_ignitionKey = GetValue(TelemetryId.IgnitionKey, -1));
         }
 

@@ -31,7 +31,7 @@ namespace TellaDor.HUD
             _fuelTank = vehicleService.MainVehicle.Dynamics.GetInteriorComponent<VehicleDynamics.IFuelTank>();
 
             _configuration.TryGetValue("Configuration_Language", out string language);
-            if (language.ToLower().Equals("en-us"))
+            if (language != null && language.ToLower().Equals("en-us"))
                 _isUSA = true;
 
             Initialized = true;
@@ -217,6 +217,7 @@ namespace TellaDor.HUD
             {
                 if (_sufficientSpeed)
                 {
+                    coroutineService.StopCoroutine(this, _fuelCoroutine);
                     _fuelCoroutine = coroutineService.StartCoroutine(this, SetFuelCoroutine(1.0f));
                 }
                 else
@@ -269,6 +270,7 @@ namespace TellaDor.HUD
         {
             if (IsEngineRunning || IsInitialAnimation)
             {
+                coroutineService.StopCoroutine(this, _avgFuelCoroutine);
                 _avgFuelCoroutine = coroutineService.StartCoroutine(this, SetAvgFuelCoroutine(5.0f));
             }
             else

@@ -43,6 +43,7 @@ namespace TellaDor.HUD
             }
             else
             {
+                Screen = screen;
                 vehicleService.OnServiceReady += VehicleServiceOnServiceReady;
             }
 
@@ -61,6 +62,13 @@ namespace TellaDor.HUD
             vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
 
             _userVehicleHelper = vehicleService.StaticInfo;
+            InitializeComponent(Screen, _descriptor);
+            ShowComponent(null);
+        }
+
+        private void OnDestroy()
+        {
+            vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
         }
 
 

@@ -47,6 +47,7 @@ namespace TellaDor.HUD
             }
             else
             {
+                Screen = screen;
                 vehicleService.OnServiceReady += VehicleServiceOnServiceReady;
             }
 
@@ -69,6 +70,13 @@ namespace TellaDor.HUD
             vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
 
             _userVehicleHelper = vehicleService.StaticInfo;
+            InitializeComponent(Screen, _descriptor);
+            ShowComponent(null);
+        }
+
+        private void OnDestroy()
+        {
+            vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
         }
 
         protected override void SetInitialValues()

@@ -20,6 +20,7 @@ namespace TellaDor.HUD
 			}
 			else
 			{
+				Screen = screen;
 				vehicleService.OnServiceReady += VehicleServiceOnServiceReady;
 			}
 			if (_userVehicleHelper != null)
@@ -34,6 +35,13 @@ namespace TellaDor.HUD
 		{
 			vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
 			_userVehicleHelper = vehicleService.StaticInfo;
+			InitializeComponent(Screen, _descriptor);
+			ShowComponent(null);
+		}
+
+		private void OnDestroy()
+		{
+			vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
 		}
 
 		protected override void SetInitialValues()

@@ -24,7 +24,7 @@ namespace TellaDor.HUD
 			}
 			string text;
 			this._configuration.TryGetValue<string>("Configuration_Language", out text);
-			if (text.ToLower().Equals("en-us"))
+			if (text != null && text.ToLower().Equals("en-us"))
 			{
 				this.basicDashboardDescriptor.velocity.UnitsText.text = "MPH";
 				this._isUSA = true;

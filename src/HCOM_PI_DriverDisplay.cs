@@ -35,7 +35,7 @@ namespace TellaDor.HUD
             base.InitializeComponent(screen, descriptor);
 
             _configuration.TryGetValue("Configuration_Language", out string language);
-            if (language.ToLower().Equals("en-us"))
+            if (language != null && language.ToLower().Equals("en-us"))
                 _isUSA = true;
 
             Initialized = true;
@@ -192,6 +192,7 @@ namespace TellaDor.HUD
             {
                 if (_sufficientSpeed)
                 {
+                    coroutineService.StopCoroutine(this, _fuelCoroutine);
                     _fuelCoroutine = coroutineService.StartCoroutine(this, SetFuelCoroutine(1.0f));
                 }
                 else
@@ -243,6 +244,7 @@ namespace TellaDor.HUD
                 return;
             if (IsEngineRunning || IsInitialAnimation)
             {
+                coroutineService.StopCoroutine(this, _avgFuelCoroutine);
                 _avgFuelCoroutine = coroutineService.StartCoroutine(this, SetAvgFuelCoroutine(5.0f));
             }
             else

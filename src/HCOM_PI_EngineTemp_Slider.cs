@@ -26,6 +26,7 @@ namespace TellaDor.HUD
 			}
 			else
 			{
+				Screen = screen;
 				_vehicleService.OnServiceReady += VehicleServiceOnServiceReady;
 			}
 			if (_userVehicleHelper != null)
@@ -40,6 +41,13 @@ namespace TellaDor.HUD
 		{
 			_vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
 			_userVehicleHelper = _vehicleService.RemoteStaticInfo;
+			InitializeComponent(Screen, _descriptor);
+			ShowComponent(null);
+		}
+
+		private void OnDestroy()
+		{
+			_vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
 		}
 
 		protected override void SetInitialValues()

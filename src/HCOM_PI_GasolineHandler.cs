@@ -31,6 +31,7 @@ namespace TellaDor.HUD
 			}
 			else
 			{
+				Screen = screen;
 				_vehicleService.OnServiceReady += VehicleServiceOnServiceReady;
 			}
 			if (_userVehicleHelper != null)
@@ -49,6 +50,13 @@ namespace TellaDor.HUD
 		{
 			_vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
 			_userVehicleHelper = _vehicleService.RemoteStaticInfo;
+			InitializeComponent(Screen, _descriptor);
+			ShowComponent(null);
+		}
+
+		private void OnDestroy()
+		{
+			_vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
 		}
 
 		private void SetDefaultTempValues()

@@ -26,6 +26,7 @@ namespace TellaDor.HUD
             }
             else
             {
+                Screen = screen;
                 _vehicleService.OnServiceReady += VehicleServiceOnServiceReady;
             }
 
@@ -41,6 +42,13 @@ namespace TellaDor.HUD
         {
             _vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
             _userVehicleHelper = _vehicleService.RemoteStaticInfo;
+            InitializeComponent(Screen, _descriptor);
+            ShowComponent(null);
+        }
+
+        private void OnDestroy()
+        {
+            _vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
         }
 
         protected override void SetInitialValues()

@@ -33,10 +33,11 @@ namespace TellaDor.HUD
 			{
 				this._enabled = false;
 				UnityEngine.Object.Destroy(base.gameObject);
+				return;
 			}
 			string text;
 			this._configuration.TryGetValue<string>("Configuration_Language", out text);
-			if (text.ToLower().Equals("en-us"))
+			if (text != null && text.ToLower().Equals("en-us"))
 			{
 				this._isUSA = true;
 				if (this.speedNumbersDescr.speedUnits != null)

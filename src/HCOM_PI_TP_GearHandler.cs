@@ -175,6 +175,11 @@ namespace TellaDor.HUD
 		private void OnServiceReady()
 		{
 			_userVehicleHelper = _vehicleService.RemoteStaticInfo;
+			if (_gearHandler != null)
+			{
+				_gearHandler.UserVehicleHelper = _userVehicleHelper;
+				_gearHandler.SetGear();
+			}
 		}
 
 		protected override void SetInitialValues()

@@ -24,6 +24,7 @@ namespace TellaDor.HUD
             }
             else
             {
+                Screen = screen;
                 vehicleService.OnServiceReady += VehicleServiceOnServiceReady;
             }
 
@@ -41,6 +42,13 @@ namespace TellaDor.HUD
         {
             vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
             _userVehicleHelper = vehicleService.StaticInfo;
+            InitializeComponent(Screen, _descriptor);
+            ShowComponent(null);
+        }
+
+        private void OnDestroy()
+        {
+            vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
         }
 
         protected override void SubscribeToBus()
@@ -57,7 +65,7 @@ namespace TellaDor.HUD
             base.UnsubscribeToBus();
             databus.UnsubscribeOnChangeValue(DataBusKey.OilLevel, OnOilLevel);
             databus.UnsubscribeOnChangeValue(DataBusKey.BatteryLevel, OnBatteryLevel);
-            databus.UnsubscribeOnChangeValue(DataBusKey.MotorOilTem, OnMotorOilTem);
+            databus.UnsubscribeOnWriteValue(DataBusKey.MotorOilTem, OnMotorOilTem);
             databus.UnsubscribeOnChangeValue(DataBusKey.MotorOilPressure, OnMotorOilPressure);
         }
 

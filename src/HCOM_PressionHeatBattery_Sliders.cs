@@ -19,6 +19,7 @@ namespace TellaDor.HUD
             }
             else
             {
+                Screen = screen;
                 vehicleService.OnServiceReady += VehicleServiceOnServiceReady;
             }
 
@@ -34,6 +35,13 @@ namespace TellaDor.HUD
         {
             vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
             _userVehicleHelper = vehicleService.StaticInfo;
+            InitializeComponent(Screen, _descriptor);
+            ShowComponent(null);
+        }
+
+        private void OnDestroy()
+        {
+            vehicleService.OnServiceReady -= VehicleServiceOnServiceReady;
         }
 
         protected override void SubscribeToBus()
@@ -50,7 +58,7 @@ namespace TellaDor.HUD
             base.UnsubscribeToBus();
             databus.UnsubscribeOnChangeValue(DataBusKey.OilLevel, OnOilLevel);
             databus.UnsubscribeOnChangeValue(DataBusKey.BatteryLevel, OnBatteryLevel);
-            databus.UnsubscribeOnChangeValue(DataBusKey.MotorOilTem, OnMotorOilTem);
+            databus.UnsubscribeOnWriteValue(DataBusKey.MotorOilTem, OnMotorOilTem);
             databus.UnsubscribeOnChangeValue(DataBusKey.MotorOilPressure, OnMotorOilPressure);
         }
 

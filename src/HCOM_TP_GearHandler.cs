@@ -170,6 +170,11 @@ namespace TellaDor.HUD
 		private void OnServiceReady()
 		{
 			_userVehicleHelper = vehicleService.StaticInfo;
+			if (_gearHandler != null)
+			{
+				_gearHandler.UserVehicleHelper = _userVehicleHelper;
+				_gearHandler.SetGear();
+			}
 		}
 
 		protected override void SetInitialValues()

@@ -19,11 +19,15 @@ namespace TellaDor.HUD
         protected override void SubscribeToBus()
         {
             base.SubscribeToBus();
+            databus.SubscribeOnChangeValue(DataBusKey.EnergyPerHour, SetkWh_hValue);
+            databus.SubscribeOnChangeValue(DataBusKey.EnergyPerKm, SetkWh_kmValue);
         }
 
         protected override void UnsubscribeToBus()
         {
             base.UnsubscribeToBus();
+            databus.UnsubscribeOnChangeValue(DataBusKey.EnergyPerHour, SetkWh_hValue);
+            databus.UnsubscribeOnChangeValue(DataBusKey.EnergyPerKm, SetkWh_kmValue);
         }
         void Update()
         {

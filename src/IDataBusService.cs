@@ -15,5 +15,7 @@ namespace TellaDor.Services
         void UnsubscribeOnChangeValue(DataBusKey key, Action<DataBusObject> callback);
 
         void SubscribeOnWriteValue(DataBusKey key, Action<DataBusObject> callback);
+
+        void UnsubscribeOnWriteValue(DataBusKey key, Action<DataBusObject> callback);
     }
 }

@@ -13,6 +13,8 @@ namespace TellaDor.HUD
         private ICoroutineService _coroutineService;
         private UserVehicleHelper _userVehicleHelper;
         private NeedleHandler _needleHandler;
+        private IEnumerator<float> _heatCoroutine;
+        private IEnumerator<float> _barCoroutine;
 
         public PressionHeatBatteryOthersHandler(HDES_TP_PressionHeatBatteryOthers descriptor,
             ICoroutineService coroutineService, UserVehicleHelper userVehicleHelper, NeedleHandler needleHandler)
@@ -38,19 +40,21 @@ namespace TellaDor.HUD
 
         internal void SetHeatNeedle(float value)
         {
+            _coroutineService.StopCoroutine(this, _heatCoroutine);
             if (_userVehicleHelper.HudData.keepHeatAngleInBounds)
             {
-                _coroutineService.StartCoroutine(this, SimulatedRotation(_descriptor.HeatNeedle, () => value));
+                _heatCoroutine = _coroutineService.StartCoroutine(this, SimulatedRotation(_descriptor.HeatNeedle, () => value));
             }
             else
             {
-                _coroutineService.StartCoroutine(this, SimulatedReverseRotation(_descriptor.HeatNeedle, () => value));
+                _heatCoroutine = _coroutineService.StartCoroutine(this, SimulatedReverseRotation(_descriptor.HeatNeedle, () => value));
             }
         }
 
         internal void SetBarNeedle(float value)
         {
-            _coroutineService.StartCoroutine(this, SimulatedRotation(_descriptor.BarNeedle, () => value));
+            _coroutineService.StopCoroutine(this, _barCoroutine);
+            _barCoroutine = _coroutineService.StartCoroutine(this, SimulatedRotation(_descriptor.BarNeedle, () => value));
         }
 
         internal void SetLevels(Image logo, Image[] levels, int value)

@@ -40,7 +40,7 @@ namespace TellaDor.HUD
         public override void GetSerializedSetting()
         {
             _configuration.TryGetValue("Configuration_Language", out string lang);
-            if (lang.ToLower().Equals("en-us"))
+            if (lang != null && lang.ToLower().Equals("en-us"))
             {
                 _isUSA = true;
             }

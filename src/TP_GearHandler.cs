@@ -8,7 +8,6 @@ namespace TellaDor.HUD
     public class TP_GearHandler
     {
         private readonly HDES_TP_Gear _descriptor;
-        private readonly UserVehicleHelper _userVehicleHelper;
         private readonly ICoroutineService _coroutineService;
 
         public bool IsAutomatic { get; set; }
@@ -21,11 +20,12 @@ namespace TellaDor.HUD
         public bool IsTemporalMode { get; set; }
         public bool IsStartPositionKey { get; set; }
         public bool IsEngineRunning { get; set; }
+        public UserVehicleHelper UserVehicleHelper { get; set; }
 
         public TP_GearHandler(HDES_TP_Gear descriptor, UserVehicleHelper userVehicleHelper, ICoroutineService coroutineService)
         {
             _descriptor = descriptor;
-            _userVehicleHelper = userVehicleHelper;
+            UserVehicleHelper = userVehicleHelper;
             _coroutineService = coroutineService;
         }
 
@@ -38,8 +38,8 @@ namespace TellaDor.HUD
             else if (IsAutomatic && !IsTemporalMode)
                 _descriptor.GearText.text = AutomaticGearLetter(AutomaticGear);
             else
-                _descriptor.GearText.text = GearLabel(IsPreselectedGear || IsTemporalMode ? GearInSecuencial : Gear, _userVehicleHelper != null,
-                    _userVehicleHelper?.HudData.multiplier ?? 0, _userVehicleHelper?.HudData.logear ?? false, _userVehicleHelper?.HudData.lo2Gear ?? false);
+                _descriptor.GearText.text = GearLabel(IsPreselectedGear || IsTemporalMode ? GearInSecuencial : Gear, UserVehicleHelper != null,
+                    UserVehicleHelper?.HudData.multiplier ?? 0, UserVehicleHelper?.HudData.logear ?? false, UserVehicleHelper?.HudData.lo2Gear ?? false);
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace TellaDor.HUD
         {
             if (_descriptor.battTempSquares.Length > 0)
             {
-                int j = Mathf.RoundToInt(_value / battTempSquareValue);
+                int j = Mathf.Clamp(Mathf.RoundToInt(_value / battTempSquareValue), 0, _descriptor.battTempSquares.Length - 1);
 
                 foreach (Image battTempSprite in _descriptor.battTempSquares)
                 {
