@@ -1,3 +1,4 @@
+using TellaDor.HUD;
 using Xunit;
 
 namespace HudTests
@@ -82,6 +83,51 @@ namespace HudTests
             Assert.Contains("OilOKLevel: [on, on, on, off, off]\n  BatteryOkLogo: on\n  BatteryOkLevel: [on, on, off, off, off]", shows[3]);
             Assert.Contains("HeatNeedle: -107.9deg\n  BarNeedle: -44.9deg", shows[4]);
             Assert.Contains("HeatNeedle: 0.1deg\n  BarNeedle: -0.1deg", shows[5]);
+        }
+
+        [Fact]
+        public void NeedlesEndOnTheLastValueWhenItChangesWhileTheyTurn()
+        {
+            string output = HostScript.Run("vehicle HudData.keepHeatAngleInBounds true\nvehicle HudData.keepGasolineAngleInBounds true\n"
+                + "widget HCOM_PressionHeatBatteryOthers HDES_TP_PressionHeatBatteryOthers\nwidget HCOM_GasolineHandler HDES_TP_Gasoline\n"
+                + "widget HCOM_AirPressure HDES_TP_AirPressure\nwidget HCOM_FakeNeedles HDES_TP_FakeNeedles\nstart\nbus IgnitionKey 0\nbus EngineRunning true\nwait 3\n"
+                + "bus MotorOilTem 100.0\nbus MotorOilPressure 100.0\nbus FillRate 100.0\nbus EngineTemperature 130.0\nbus BrakePressure 100.0\nbus BrakePedal 1.0\nwait 0.05\n"
+                + "bus MotorOilTem 5.0\nbus MotorOilPressure 5.0\nbus FillRate 5.0\nbus EngineTemperature 44.5\nbus BrakePressure 5.0\nbus BrakePedal 0.05\nwait 5\nshow\n");
+
+            Assert.DoesNotContain("not done", output);
+            Assert.Contains("HeatNeedle: -9.1deg\n  BarNeedle: -9.1deg", output);
+            Assert.Contains("FuelNeedle: -9.1deg\n  EngineTemperatureNeedle: -9.1deg", output);
+            Assert.Contains("AirPressureMainNeedle: -9.1deg\n  AirPressureSecondaryNeedle: -9.1deg", output);
+            Assert.Contains("BrakePressureNeedle: -15.4deg", output);
+        }
+
+        [Fact]
+        public void OilGaugesHearTheOilTemperatureOnlyWhileTheyAreOn()
+        {
+            var scene = new Scene();
+            scene.VehicleService.Load(new VehicleDatabase.UserVehicleHelper(), new VehicleDynamics.Vehicle());
+            var needles = scene.Widget<HCOM_PressionHeatBatteryOthers, HDES_TP_PressionHeatBatteryOthers>();
+            var sliders = scene.Widget<HCOM_PressionHeatBattery_Sliders, HDES_TP_PressionHeatBattery_Sliders>();
+            scene.Start();
+            scene.DataBus.Write(TellaDor.DataBusKey.IgnitionKey, 0);
+            scene.DataBus.Write(TellaDor.DataBusKey.EngineRunning, true);
+            scene.DataBus.Write(TellaDor.DataBusKey.MotorOilTem, 40f);
+            Scene.Wait(3f);
+            needles.gameObject.SetActive(false);
+            sliders.gameObject.SetActive(false);
+            scene.DataBus.Write(TellaDor.DataBusKey.MotorOilTem, 80f);
+            Scene.Wait(3f);
+
+            Assert.InRange(Scene.Angle(needles.HeatNeedle), -72.1f, -71.9f);
+            Assert.Equal(40f, sliders.heatSlider.value);
+
+            needles.gameObject.SetActive(true);
+            sliders.gameObject.SetActive(true);
+            scene.DataBus.Write(TellaDor.DataBusKey.MotorOilTem, 80f);
+            Scene.Wait(3f);
+
+            Assert.InRange(Scene.Angle(needles.HeatNeedle), -144.1f, -143.9f);
+            Assert.Equal(80f, sliders.heatSlider.value);
         }
 
         /// <summary>What each `show` printed, from the first widget's name on.</summary>

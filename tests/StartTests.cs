@@ -92,6 +92,65 @@ namespace HudTests
         }
 
         [Fact]
+        public void PanelsStartedBeforeTheVehicleIsLoadedComeUpWhenItIs()
+        {
+            var scene = new Scene();
+            var sliders = new[]
+            {
+                scene.Widget<HCOM_EngineTemp_Slider, HDES_TP_EngineTemp_Slider>().engineTempSlider,
+                scene.Widget<HCOM_PI_EngineTemp_Slider, HDES_TP_EngineTemp_Slider>().engineTempSlider,
+                scene.Widget<HCOM_Gasoline_Slider, HDES_TP_Gasoline_Slider>().gasolineSlider,
+                scene.Widget<HCOM_PI_Gasoline_Slider, HDES_TP_Gasoline_Slider>().gasolineSlider,
+                scene.Widget<HCOM_PressionHeatBattery_Sliders, HDES_TP_PressionHeatBattery_Sliders>().heatSlider,
+                scene.Widget<HCOM_PI_PressionHeatBattery_Sliders, HDES_TP_PressionHeatBattery_Sliders>().barSlider,
+            };
+            var gasoline = scene.Widget<HCOM_GasolineHandler, HDES_TP_Gasoline>();
+            var remoteGasoline = scene.Widget<HCOM_PI_GasolineHandler, HDES_TP_Gasoline>();
+            var oil = scene.Widget<HCOM_PressionHeatBatteryOthers, HDES_TP_PressionHeatBatteryOthers>();
+            var gears = new[] { scene.Widget<HCOM_TP_GearHandler, HDES_TP_Gear>().GearText, scene.Widget<HCOM_PI_TP_GearHandler, HDES_TP_Gear>().GearText };
+            scene.Start();
+            foreach (DataBusKey key in new[] { DataBusKey.EngineTemperature, DataBusKey.FillRate, DataBusKey.MotorOilTem, DataBusKey.MotorOilPressure })
+                scene.DataBus.Write(key, 40f);
+            foreach (TelemetryId id in new[] { TelemetryId.EngineTemperature, TelemetryId.FillRate, TelemetryId.MotorOilTem, TelemetryId.MotorOilPressure })
+                scene.Telemetry.SetValue(id, 40f);
+            scene.DataBus.Write(DataBusKey.Gear, 1);
+            scene.Telemetry.SetValue(TelemetryId.GearShift, 1f);
+            scene.DataBus.Write(DataBusKey.IgnitionKey, 0);
+            scene.DataBus.Write(DataBusKey.EngineRunning, true);
+            scene.Telemetry.SetValue(TelemetryId.IgnitionKey, 0f);
+            scene.Telemetry.SetValue(TelemetryId.MotorStatus, 1f);
+            Scene.Wait(0.5f);
+
+            var vehicle = new UserVehicleHelper();
+            vehicle.HudData.logear = true;
+            vehicle.MotorVehicle.SerializedSettings.engineTempSettings.breakdownTemp = 100f;
+            scene.VehicleService.Load(vehicle, new Vehicle());
+            Scene.Wait(3f);
+
+            Assert.All(sliders, slider => Assert.Equal(40f, slider.value));
+            Assert.All(new[] { gasoline.FuelNeedle, gasoline.EngineTemperatureNeedle, remoteGasoline.FuelNeedle, remoteGasoline.EngineTemperatureNeedle, oil.HeatNeedle, oil.BarNeedle },
+                needle => Assert.InRange(Scene.Angle(needle), -72.1f, -71.9f));
+            Assert.All(gears, text => Assert.Equal("L", text.text));
+        }
+
+        [Fact]
+        public void TheDriverDisplayStartsWithoutALanguageSetting()
+        {
+            string settings = Path.GetTempFileName();
+            File.WriteAllText(settings, "Product_Has_ObserverPanel=true\n");
+            var scene = new Scene(new Configuration(settings));
+            var display = scene.Widget<HCOM_DriverDisplay, HDES_TP_DriverDisplay>();
+            scene.VehicleService.Load(new UserVehicleHelper(), new Vehicle());
+            scene.DataBus.Write(DataBusKey.Odometer, 1234f);
+            scene.Start();
+            scene.DataBus.Write(DataBusKey.IgnitionKey, 0);
+            scene.DataBus.Write(DataBusKey.EngineRunning, true);
+            File.Delete(settings);
+
+            Assert.Equal("1234", display.OdometerText.text);
+        }
+
+        [Fact]
         public void ALineThatCannotBeDoneIsNamedAndTheScriptGoesOn()
         {
             string output = HostScript.Run("widget HCOM_Nothing HDES_TP_Retarder\nwidget HCOM_Retarder HDES_TP_Retarder\nstart\nbus Speed 3\nbus Retarder 2\nbus IgnitionKey 0\nbus EngineRunning true\nwait 3\nshow\n");
