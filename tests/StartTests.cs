@@ -2,14 +2,10 @@ using System.IO;
 using TellaDor;
 using TellaDor.Configuration;
 using TellaDor.HUD;
-using TellaDor.Services;
 using TellaDor.Services.Telemetry;
-using UnityEngine;
-using UnityEngine.UI;
 using VehicleDatabase;
 using VehicleDynamics;
 using Xunit;
-using Zenject;
 
 namespace HudTests
 {
@@ -18,39 +14,20 @@ namespace HudTests
         [Fact]
         public void HScreenStartsAnAirPressureGaugeThatFollowsTheBus()
         {
-            PlayerLoop.Reset();
-            var dataBus = new DataBusService();
-            var vehicleService = new VehicleService();
-            vehicleService.Load(new UserVehicleHelper(), new Vehicle());
-            var services = new GameObject("Services");
-            var container = new DiContainer();
-            container.BindInstance<IDataBusService>(dataBus);
-            container.BindInstance<IVehicleService>(vehicleService);
-            container.BindInstance<ICoroutineService>(services.AddComponent<CoroutineService>());
+            var scene = new Scene();
+            scene.VehicleService.Load(new UserVehicleHelper(), new Vehicle());
+            var layout = scene.Widget<HCOM_AirPressure, HDES_TP_AirPressure>();
+            layout.AirPressureMainNeedle.MaxValue = 10f;
+            scene.Start();
+            scene.DataBus.Write(DataBusKey.IgnitionKey, 0);
+            scene.DataBus.Write(DataBusKey.EngineRunning, true);
+            scene.DataBus.Write(DataBusKey.BrakePressure, 5f);
+            Scene.Wait(3f);
 
-            var screen = new GameObject("Screen");
-            screen.AddComponent<HScreen>();
-            var widget = new GameObject("AirPressure");
-            widget.transform.SetParent(screen.transform);
-            var layout = widget.AddComponent<HDES_TP_AirPressure>();
-            var pivot = new GameObject("Pivot").AddComponent<Image>().transform;
-            layout.AirPressureMainNeedle = new AbstractHComponentDescriptor.Needle { Pivot = pivot, MaxValue = 10f, MaxAngle = -180f };
-            layout.AirPressureSecondaryNeedle = new AbstractHComponentDescriptor.Needle();
-            widget.AddComponent<HCOM_AirPressure>();
-
-            container.InjectGameObject(services);
-            container.InjectGameObject(screen);
-            PlayerLoop.Frame(1f / 60f);
-            dataBus.Write(DataBusKey.IgnitionKey, 0);
-            dataBus.Write(DataBusKey.EngineRunning, true);
-            dataBus.Write(DataBusKey.BrakePressure, 5f);
-            for (int frame = 0; frame < 180; frame++)
-                PlayerLoop.Frame(1f / 60f);
-
-            var needleHandler = new NeedleHandler(5f, dataBus, null);
+            var needleHandler = new NeedleHandler(5f, scene.DataBus, null);
             float expected = needleHandler.CalculateRotation(layout.AirPressureMainNeedle, 5f);
             Assert.Equal(-90f, expected);
-            Assert.InRange(needleHandler.KeepAngleInBounds(pivot.localEulerAngles.z), expected - 0.1f, expected + 0.1f);
+            Assert.InRange(needleHandler.KeepAngleInBounds(layout.AirPressureMainNeedle.Pivot.localEulerAngles.z), expected - 0.1f, expected + 0.1f);
         }
 
         [Fact]
