@@ -11,16 +11,16 @@ namespace TellaDor.HUD
             _descriptor = descriptor;
         }
 
-        internal void SetWipers(bool v)
+        internal void SetWipers(bool state)
         {
-            SetActive(_descriptor.Wiper, v);
+            SetActive(_descriptor.Wiper, state);
         }
 
         public void SetActive(Graphic graphic, bool set)
         {
-            var sp = graphic.color;
-            sp.a = set ? 1.0f : 0.0f;
-            graphic.color = sp;
+            var color = graphic.color;
+            color.a = set ? 1.0f : 0.0f;
+            graphic.color = color;
         }
     }
 }

@@ -10,9 +10,9 @@ namespace TellaDor.HUD
         {
             text.text = value.ToString("####000", CultureInfo.InvariantCulture);
         }
-        internal void SetFuelTextValue(Text text, float value, bool _isUSA)
+        internal void SetFuelTextValue(Text text, float value, bool isUSA)
         {
-            if (_isUSA)
+            if (isUSA)
             {
                 value /= 0.6214f;
             }

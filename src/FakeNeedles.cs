@@ -72,9 +72,9 @@ namespace TellaDor.HUD
             }
         }
 
-        internal void IndicatorsAnimation(int _keyState, bool isEngineRunning, NeedleHandler needleHandler)
+        internal void IndicatorsAnimation(int keyState, bool isEngineRunning, NeedleHandler needleHandler)
         {
-            if (_keyState > 0)
+            if (keyState > 0)
             {
                 if (ObjectUtil.IsNotNull(_descriptor.AmmeterNeedle.Pivot))
                 {
@@ -92,7 +92,7 @@ namespace TellaDor.HUD
                     _dieselExhaustCoroutine = _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.DieselExhaustNeedle, () => DieselExhaustMidValue));
                 }
             }
-            else if(_keyState == 0 && !isEngineRunning)
+            else if(keyState == 0 && !isEngineRunning)
             {
                 if (ObjectUtil.IsNotNull(_descriptor.AmmeterNeedle.Pivot))
                 {
@@ -100,7 +100,7 @@ namespace TellaDor.HUD
                     _ammeterCoroutine = _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.AmmeterNeedle, () => CalculatePercentageValue(_descriptor.AmmeterNeedle, 33)));
                 }
             }
-            else if (_keyState == -1)
+            else if (keyState == -1)
             {
                 InitialState(needleHandler);
             }

@@ -182,10 +182,10 @@ namespace TellaDor.HUD
 
         private void OnDistanceTraveled(DataBusObject data)
         {
-            float distanceTravaled = (float)data.Value;
+            float distanceTraveled = (float)data.Value;
             if (_isUSA)
-                distanceTravaled *= 0.6214f;
-            SetTextValue(_descriptor.DistanceTraveledText, distanceTravaled);
+                distanceTraveled *= 0.6214f;
+            SetTextValue(_descriptor.DistanceTraveledText, distanceTraveled);
         }
 
         private void OnAverageVelocity(DataBusObject data)

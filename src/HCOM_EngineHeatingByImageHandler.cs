@@ -27,7 +27,7 @@ namespace TellaDor.HUD
 			}
 		}
 
-		internal void SetSetEngineHeatingValue(float value)
+		internal void SetEngineHeatingValue(float value)
 		{
 			foreach (Image img in _descriptor.engineHeatingImages.totalImages)
 			{
@@ -88,7 +88,7 @@ namespace TellaDor.HUD
             {
                 float engineTemperature = NeedleValueFor(DataBusKey.EngineTemperature);
 
-                _engineHeatingByImageHandler.SetSetEngineHeatingValue(engineTemperature);
+                _engineHeatingByImageHandler.SetEngineHeatingValue(engineTemperature);
             }
         }
 
@@ -101,7 +101,7 @@ namespace TellaDor.HUD
                     return;
 				float engineTemperature = NeedleValueFor(DataBusKey.EngineTemperature);
 
-                _engineHeatingByImageHandler.SetSetEngineHeatingValue(engineTemperature);
+                _engineHeatingByImageHandler.SetEngineHeatingValue(engineTemperature);
 			}
 			else if (KeyState == -1)
 			{

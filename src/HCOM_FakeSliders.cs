@@ -51,9 +51,9 @@ namespace TellaDor.HUD
             }
         }
 
-        internal void IndicatorsAnimation(int _keyState, bool isEngineRunning)
+        internal void IndicatorsAnimation(int keyState, bool isEngineRunning)
         {
-            if (_keyState > 0)
+            if (keyState > 0)
             {
                 if (ObjectUtil.IsNotNull(_descriptor.AmmeterSlider))
                 {
@@ -68,14 +68,14 @@ namespace TellaDor.HUD
                     _descriptor.DieselExhaustSlider.value = DieselExhaustMidValue;
                 }
             }
-            else if (_keyState == 0 && !isEngineRunning)
+            else if (keyState == 0 && !isEngineRunning)
             {
                 if (ObjectUtil.IsNotNull(_descriptor.AmmeterSlider))
                 {
                     _descriptor.AmmeterSlider.value = CalculatePercentageValue(33);
                 }
             }
-            else if (_keyState == -1)
+            else if (keyState == -1)
             {
                 InitialState();
             }

@@ -20,10 +20,10 @@ namespace TellaDor.HUD
         {
             if (!Initialized) return;
             base.Update();
-            CheckBrakePreassure();
+            CheckBrakePressure();
         }
 
-        private void CheckBrakePreassure()
+        private void CheckBrakePressure()
         {
             if (_telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.BrakePressure, out float value))
             {

@@ -22,9 +22,9 @@ namespace TellaDor.HUD
 				this.basicDashboardHandler.RemoveController(false, base.gameObject);
 				return;
 			}
-			string text;
-			this._configuration.TryGetValue<string>("Configuration_Language", out text);
-			if (text != null && text.ToLower().Equals("en-us"))
+			string language;
+			this._configuration.TryGetValue<string>("Configuration_Language", out language);
+			if (language != null && language.ToLower().Equals("en-us"))
 			{
 				this.basicDashboardDescriptor.velocity.UnitsText.text = "MPH";
 				this._isUSA = true;

@@ -121,14 +121,14 @@ namespace TellaDor.HUD
                 SetTextValue(_descriptor.OdometerText, odometer);
         }
 
-        private void OnAutonomy(float _autonomy)
+        private void OnAutonomy(float autonomy)
         {
             if (ObjectUtil.IsNull(_descriptor.AutonomyText))
                 return;
 
             if (_sufficientMeanSpeed)
             {
-                if (_autonomy > VISUAL_LIMIT_AUTONOMY)
+                if (autonomy > VISUAL_LIMIT_AUTONOMY)
                 {
                     if (IsEngineRunning || IsInitialAnimation || (KeyState == 0 && !IsEngineRunning))
                         _driverDisplay.SetEmptyAutonomyText(_descriptor.AutonomyText);
@@ -138,8 +138,8 @@ namespace TellaDor.HUD
                 else
                 {
                     if (_isUSA)
-                        _autonomy *= 0.6214f;
-                    SetTextValue(_descriptor.AutonomyText, _autonomy);
+                        autonomy *= 0.6214f;
+                    SetTextValue(_descriptor.AutonomyText, autonomy);
                 }
 
             }
@@ -151,11 +151,11 @@ namespace TellaDor.HUD
 
         private void OnDistanceTraveled(float data)
         {
-            float distanceTravaled = (float)data;
+            float distanceTraveled = (float)data;
             if (_isUSA)
-                distanceTravaled *= 0.6214f;
+                distanceTraveled *= 0.6214f;
             if (ObjectUtil.IsNotNull(_descriptor.DistanceTraveledText))
-                SetTextValue(_descriptor.DistanceTraveledText, distanceTravaled);
+                SetTextValue(_descriptor.DistanceTraveledText, distanceTraveled);
         }
 
         private void OnAverageVelocity(float data)

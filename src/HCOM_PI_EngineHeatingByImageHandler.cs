@@ -31,7 +31,7 @@ namespace TellaDor.HUD
 
             if (IsEngineRunning && KeyState >= 0)
             {
-                _engineHeatingByImageHandler.SetSetEngineHeatingValue(value);
+                _engineHeatingByImageHandler.SetEngineHeatingValue(value);
             }
         }
 
@@ -46,7 +46,7 @@ namespace TellaDor.HUD
 
                 float engineTemperature = NeedleValueFor(TelemetryId.EngineTemperature);
 
-                _engineHeatingByImageHandler.SetSetEngineHeatingValue(engineTemperature);
+                _engineHeatingByImageHandler.SetEngineHeatingValue(engineTemperature);
 			}
 			else if (KeyState == -1)
 			{

@@ -126,15 +126,15 @@ namespace TellaDor.HUD
 
 		private void CheckValues()
 		{
-			if ((bool)_descriptor.EngineTemperatureNeedle.Pivot && _telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.EngineTemperature, out var result) && _engineTemperature != result)
+			if ((bool)_descriptor.EngineTemperatureNeedle.Pivot && _telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.EngineTemperature, out var engineTemperature) && _engineTemperature != engineTemperature)
 			{
-				_engineTemperature = result;
-				OnEngineTemperature(result);
+				_engineTemperature = engineTemperature;
+				OnEngineTemperature(engineTemperature);
 			}
-			if ((bool)_descriptor.FuelNeedle.Pivot && _telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.FillRate, out var result2) && _fillRate != result2)
+			if ((bool)_descriptor.FuelNeedle.Pivot && _telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.FillRate, out var fillRate) && _fillRate != fillRate)
 			{
-				_fillRate = result2;
-				OnFillRate(result2);
+				_fillRate = fillRate;
+				OnFillRate(fillRate);
 			}
 		}
 

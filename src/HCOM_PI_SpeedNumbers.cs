@@ -35,9 +35,9 @@ namespace TellaDor.HUD
 				UnityEngine.Object.Destroy(base.gameObject);
 				return;
 			}
-			string text;
-			this._configuration.TryGetValue<string>("Configuration_Language", out text);
-			if (text != null && text.ToLower().Equals("en-us"))
+			string language;
+			this._configuration.TryGetValue<string>("Configuration_Language", out language);
+			if (language != null && language.ToLower().Equals("en-us"))
 			{
 				this._isUSA = true;
 				if (this.speedNumbersDescr.speedUnits != null)
@@ -65,12 +65,12 @@ namespace TellaDor.HUD
 		{
 			if (this._telemetryService.GetValue(TelemetryId.MotorStatus) == 1f)
 			{
-				float num = (float)Mathf.RoundToInt(this._telemetryService.GetValue(TelemetryId.Velocity));
+				float speed = (float)Mathf.RoundToInt(this._telemetryService.GetValue(TelemetryId.Velocity));
 				if (this._isUSA)
 				{
-					num *= 0.6214f;
+					speed *= 0.6214f;
 				}
-				this.speedNumbersDescr.speedNumbers.text = num.ToString("F0");
+				this.speedNumbersDescr.speedNumbers.text = speed.ToString("F0");
 				this._isShutoff = false;
 				return;
 			}
@@ -82,12 +82,12 @@ namespace TellaDor.HUD
 				}
 				else
 				{
-					float num2 = (float)Mathf.RoundToInt(this._telemetryService.GetValue(TelemetryId.Velocity));
+					float speed = (float)Mathf.RoundToInt(this._telemetryService.GetValue(TelemetryId.Velocity));
 					if (this._isUSA)
 					{
-						num2 *= 0.6214f;
+						speed *= 0.6214f;
 					}
-					this.speedNumbersDescr.speedNumbers.text = num2.ToString("F0");
+					this.speedNumbersDescr.speedNumbers.text = speed.ToString("F0");
 				}
 				this._isShutoff = true;
 			}

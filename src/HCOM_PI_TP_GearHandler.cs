@@ -268,70 +268,70 @@ namespace TellaDor.HUD
 		protected override void Update()
 		{
 			base.Update();
-			if (_telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.IsManual, out var result))
+			if (_telemetryService.TryGetValue(TelemetryId.IsManual, out var isManualValue))
 			{
-				bool flag = result == 1f;
-				if (IsManual != flag)
+				bool isManual = isManualValue == 1f;
+				if (IsManual != isManual)
 				{
-					SetManual(flag);
+					SetManual(isManual);
 				}
 			}
-			if (_telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.IsAutomatic, out var result2))
+			if (_telemetryService.TryGetValue(TelemetryId.IsAutomatic, out var isAutomaticValue))
 			{
-				bool flag2 = result2 == 1f;
-				if (IsAutomatic != flag2)
+				bool isAutomatic = isAutomaticValue == 1f;
+				if (IsAutomatic != isAutomatic)
 				{
-					SetAutomatic(flag2);
+					SetAutomatic(isAutomatic);
 				}
 			}
-			if (_telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.GearShift, out var result3))
+			if (_telemetryService.TryGetValue(TelemetryId.GearShift, out var gearValue))
 			{
-				int num = (int)result3;
-				if (Gear != num)
+				int gear = (int)gearValue;
+				if (Gear != gear)
 				{
-					SetGear(num);
+					SetGear(gear);
 				}
 			}
-			if (_telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.GearInSecuencial, out var result4))
+			if (_telemetryService.TryGetValue(TelemetryId.GearInSecuencial, out var gearInSecuencialValue))
 			{
-				int num2 = (int)result4;
-				if (GearInSecuencial != num2)
+				int gearInSecuencial = (int)gearInSecuencialValue;
+				if (GearInSecuencial != gearInSecuencial)
 				{
-					SetGearInSecuencial(num2);
+					SetGearInSecuencial(gearInSecuencial);
 				}
 			}
-			if (_telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.IsPreselectedGear, out var result5))
+			if (_telemetryService.TryGetValue(TelemetryId.IsPreselectedGear, out var isPreselectedGearValue))
 			{
-				bool flag3 = result5 == 1f;
-				if (IsPreselectedGear != flag3)
+				bool isPreselectedGear = isPreselectedGearValue == 1f;
+				if (IsPreselectedGear != isPreselectedGear)
 				{
-					SetPreselectedGear(flag3);
+					SetPreselectedGear(isPreselectedGear);
 				}
 			}
-			if (_telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.AutomaticGear, out var result6))
+			if (_telemetryService.TryGetValue(TelemetryId.AutomaticGear, out var automaticGearValue))
 			{
-				int num3 = (int)result6;
-				if (AutomaticGear != num3)
+				int automaticGear = (int)automaticGearValue;
+				if (AutomaticGear != automaticGear)
 				{
-					SetAutomaticGear(num3);
+					SetAutomaticGear(automaticGear);
 				}
 			}
-			if (_telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.IsGearboxShifting, out var result7))
+			if (_telemetryService.TryGetValue(TelemetryId.IsGearboxShifting, out var isGearboxShiftingValue))
 			{
-				bool flag4 = result7 == 1f;
-				if (IsGearboxShifting != flag4)
+				bool isGearboxShifting = isGearboxShiftingValue == 1f;
+				if (IsGearboxShifting != isGearboxShifting)
 				{
-					SetGearboxShifting(flag4);
+					SetGearboxShifting(isGearboxShifting);
 				}
 			}
-			if (!_telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.IsTemporalMode, out var result8))
+			if (!_telemetryService.TryGetValue(TelemetryId.IsTemporalMode, out var isTemporalModeValue))
 			{
 				return;
 			}
-			bool flag5 = result8 == 1f;
-			if (IsTemporalMode != flag5)
+			bool isTemporalMode = isTemporalModeValue == 1f;
+			if (IsTemporalMode != isTemporalMode)
 			{
-				IsTemporalMode = flag5;
+				IsTemporalMode = isTemporalMode;
 			}
 		}
 	}

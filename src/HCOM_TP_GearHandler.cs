@@ -180,8 +180,8 @@ namespace TellaDor.HUD
 		protected override void SetInitialValues()
 		{
 			base.SetInitialValues();
-			SetTransmision(new DataBusObject(DataBusKey.IsManual, GetValue(DataBusKey.IsManual, false)));
-			SetTransmision(new DataBusObject(DataBusKey.IsAutomatic, GetValue(DataBusKey.IsAutomatic, false)));
+			SetTransmission(new DataBusObject(DataBusKey.IsManual, GetValue(DataBusKey.IsManual, false)));
+			SetTransmission(new DataBusObject(DataBusKey.IsAutomatic, GetValue(DataBusKey.IsAutomatic, false)));
 			SetGear(new DataBusObject(DataBusKey.Gear, GetValue(DataBusKey.Gear, 0)));
 			SetGear(new DataBusObject(DataBusKey.GearInSecuencial, GetValue(DataBusKey.GearInSecuencial, 0)));
 			SetPreselectedGear(new DataBusObject(DataBusKey.IsPreselectedGear, GetValue(DataBusKey.IsPreselectedGear, false)));
@@ -193,8 +193,8 @@ namespace TellaDor.HUD
 		protected override void SubscribeToBus()
 		{
 			base.SubscribeToBus();
-			databus.SubscribeOnChangeValue(DataBusKey.IsAutomatic, SetTransmision);
-			databus.SubscribeOnChangeValue(DataBusKey.IsManual, SetTransmision);
+			databus.SubscribeOnChangeValue(DataBusKey.IsAutomatic, SetTransmission);
+			databus.SubscribeOnChangeValue(DataBusKey.IsManual, SetTransmission);
 			databus.SubscribeOnChangeValue(DataBusKey.Gear, SetGear);
 			databus.SubscribeOnChangeValue(DataBusKey.GearInSecuencial, SetGear);
 			databus.SubscribeOnChangeValue(DataBusKey.IsPreselectedGear, SetPreselectedGear);
@@ -211,8 +211,8 @@ namespace TellaDor.HUD
 		protected override void UnsubscribeToBus()
 		{
 			base.UnsubscribeToBus();
-			databus.UnsubscribeOnChangeValue(DataBusKey.IsAutomatic, SetTransmision);
-			databus.UnsubscribeOnChangeValue(DataBusKey.IsManual, SetTransmision);
+			databus.UnsubscribeOnChangeValue(DataBusKey.IsAutomatic, SetTransmission);
+			databus.UnsubscribeOnChangeValue(DataBusKey.IsManual, SetTransmission);
 			databus.UnsubscribeOnChangeValue(DataBusKey.Gear, SetGear);
 			databus.UnsubscribeOnChangeValue(DataBusKey.GearInSecuencial, SetGear);
 			databus.UnsubscribeOnChangeValue(DataBusKey.IsPreselectedGear, SetPreselectedGear);
@@ -223,15 +223,15 @@ namespace TellaDor.HUD
 
 		protected override void OnIgnitionKey(DataBusObject dataBusObject)
 		{
-			int num = (int)dataBusObject.Value;
-			if (num == 0 || num == 1)
+			int keyState = (int)dataBusObject.Value;
+			if (keyState == 0 || keyState == 1)
 			{
 				if (!IsEngineRunning)
 				{
 					IsStartPositionKey = true;
 				}
 			}
-			else if (num == -1)
+			else if (keyState == -1)
 			{
 				IsStartPositionKey = false;
 			}
@@ -258,7 +258,7 @@ namespace TellaDor.HUD
 			_gearHandler.SetGear();
 		}
 
-		private void SetTransmision(DataBusObject data)
+		private void SetTransmission(DataBusObject data)
 		{
 			IsAutomatic = (data.Id.Equals(DataBusKey.IsAutomatic) ? ((bool)data.Value) : IsAutomatic);
 			IsManual = (data.Id.Equals(DataBusKey.IsManual) ? ((bool)data.Value) : IsManual);

@@ -60,9 +60,9 @@ namespace TellaDor.HUD
 
         public void SetActive(Image sprite, bool set)
         {
-            var sp = sprite.color;
-            sp.a = set ? 1.0f : 0.0f;
-            sprite.color = sp;
+            var color = sprite.color;
+            color.a = set ? 1.0f : 0.0f;
+            sprite.color = color;
         }
     }
 }

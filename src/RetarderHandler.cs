@@ -12,32 +12,32 @@ namespace TellaDor.HUD
             _descriptor = descriptor;
         }
 
-        internal void SetRetarder(int ret)
+        internal void SetRetarder(int level)
         {
             if (_descriptor.RetarderLogo.IsNotNull())
             {
-                SetActive(_descriptor.RetarderLogo, ret >= 1);
+                SetActive(_descriptor.RetarderLogo, level >= 1);
             }
 
             if (_descriptor.RetarderLevels.Length != 0)
             {
-                SetActive(_descriptor.RetarderLevels[0], ret >= 1);
-                SetActive(_descriptor.RetarderLevels[1], ret >= 2);
-                SetActive(_descriptor.RetarderLevels[2], ret >= 3);
-                SetActive(_descriptor.RetarderLevels[3], ret >= 4);
-                SetActive(_descriptor.RetarderLevels[4], ret >= 5);
+                SetActive(_descriptor.RetarderLevels[0], level >= 1);
+                SetActive(_descriptor.RetarderLevels[1], level >= 2);
+                SetActive(_descriptor.RetarderLevels[2], level >= 3);
+                SetActive(_descriptor.RetarderLevels[3], level >= 4);
+                SetActive(_descriptor.RetarderLevels[4], level >= 5);
             }
 
             if (_descriptor.RetarderTextLevel.IsNotNull())
             {
-                SetRetarderText(ret);
+                SetRetarderText(level);
             }
         }
 
-        private void SetRetarderText(int ret)
+        private void SetRetarderText(int level)
         {
-            SetActive(_descriptor.RetarderTextLevel, ret >= 1);
-            _descriptor.RetarderTextLevel.text = ret.ToString();
+            SetActive(_descriptor.RetarderTextLevel, level >= 1);
+            _descriptor.RetarderTextLevel.text = level.ToString();
         }
 
         internal void ShutDownRetarder()
@@ -62,19 +62,19 @@ namespace TellaDor.HUD
             }
         }
 
-        internal void SetRetarderTorque(bool v)
+        internal void SetRetarderTorque(bool state)
         {
             if (_descriptor.RetarderTorque.IsNotNull())
             {
-                SetActive(_descriptor.RetarderTorque, v);
+                SetActive(_descriptor.RetarderTorque, state);
             }
         }
 
         public void SetActive(Graphic graphic, bool set)
         {
-            var sp = graphic.color;
-            sp.a = set ? 1.0f : 0.0f;
-            graphic.color = sp;
+            var color = graphic.color;
+            color.a = set ? 1.0f : 0.0f;
+            graphic.color = color;
         }
     }
 }

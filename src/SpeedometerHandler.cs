@@ -12,15 +12,15 @@ namespace TellaDor.HUD
 {
     public class SpeedometerHandler : DashboardHandler
     {
-        private HDES_Speedometer _speedOMeterDescriptor;
+        private HDES_Speedometer _speedometerDescriptor;
         private Settings _speedSettings;
         private IConfiguration _configuration;
         private bool _isUSA;
 
         public SpeedometerHandler(HDES_Speedometer descriptor, UserVehicleHelper userVehicleHelper, IConfiguration configuration)
         {
-            _speedOMeterDescriptor = descriptor;
-            _dashboardDescriptor = _speedOMeterDescriptor;
+            _speedometerDescriptor = descriptor;
+            _dashboardDescriptor = _speedometerDescriptor;
             _userVehicleHelper = userVehicleHelper;
             _configuration = configuration;
         }
@@ -48,9 +48,9 @@ namespace TellaDor.HUD
             {
                 _speedSettings = _userVehicleHelper.MotorVehicle.SerializedSettings.SpeedSettings;
                 
-                if (_speedOMeterDescriptor._unitsText != null)
+                if (_speedometerDescriptor._unitsText != null)
                 {
-                    _speedOMeterDescriptor._unitsText.text = "km/h";
+                    _speedometerDescriptor._unitsText.text = "km/h";
                 }
 
 
@@ -58,9 +58,9 @@ namespace TellaDor.HUD
             else
             {
                 _speedSettings = _userVehicleHelper.MotorVehicle.SerializedSettings.MilesSpeedSettings;
-                if (_speedOMeterDescriptor._unitsText != null)
+                if (_speedometerDescriptor._unitsText != null)
                 {
-                    _speedOMeterDescriptor._unitsText.text = "mph";
+                    _speedometerDescriptor._unitsText.text = "mph";
                 }
             }
 

@@ -13,7 +13,7 @@ namespace TellaDor.HUD
     public class TachometerHandler : DashboardHandler
     {
         private readonly HDES_Tachometer _tachometerDescriptor;
-        private Settings _tacometerSettings;
+        private Settings _tachometerSettings;
 
         public TachometerHandler(HDES_Tachometer descriptor, UserVehicleHelper userVehicleHelper)
         {
@@ -42,9 +42,9 @@ namespace TellaDor.HUD
         }
         public override void GetSerializedSetting()
         {
-            _tacometerSettings = _userVehicleHelper.MotorVehicle.SerializedSettings.RPMSettings;
+            _tachometerSettings = _userVehicleHelper.MotorVehicle.SerializedSettings.RPMSettings;
 
-            _dashboardSettings = _tacometerSettings;
+            _dashboardSettings = _tachometerSettings;
             base.GetSerializedSetting();
         }
 
@@ -71,27 +71,27 @@ namespace TellaDor.HUD
 
         public void CreateRPMLabels()
         {
-            float val1 = _tacometerSettings.OriginGreenRange / _percentage;
-            float val2 = _tacometerSettings.OriginOrangeRange / _percentage;
-            float val3 = _tacometerSettings.OriginRedRange / _percentage;
-            float val4 = _tacometerSettings.ValueMax / _percentage;
+            float greenValue = _tachometerSettings.OriginGreenRange / _percentage;
+            float orangeValue = _tachometerSettings.OriginOrangeRange / _percentage;
+            float redValue = _tachometerSettings.OriginRedRange / _percentage;
+            float maxValue = _tachometerSettings.ValueMax / _percentage;
 
-            float circleSectorAngle = _sectorAngle * val1;
+            float circleSectorAngle = _sectorAngle * greenValue;
             Vector3 previousRot = _tachometerDescriptor._circleGTransform.eulerAngles;
-            previousRot.z = (_tacometerSettings.ZeroValueAngle + 90) - circleSectorAngle;
+            previousRot.z = (_tachometerSettings.ZeroValueAngle + 90) - circleSectorAngle;
             _tachometerDescriptor._circleGTransform.SetPositionAndRotation(_tachometerDescriptor._circleGTransform.position, Quaternion.Euler(previousRot));
 
-            circleSectorAngle = _sectorAngle * (val2 - val1);
+            circleSectorAngle = _sectorAngle * (orangeValue - greenValue);
             _tachometerDescriptor._circleGTransform.GetComponent<Image>().fillAmount = circleSectorAngle / 360;
             previousRot.z -= circleSectorAngle;
             _tachometerDescriptor._circleOTransform.SetPositionAndRotation(_tachometerDescriptor._circleOTransform.position, Quaternion.Euler(previousRot));
 
-            circleSectorAngle = _sectorAngle * (val3 - val2);
+            circleSectorAngle = _sectorAngle * (redValue - orangeValue);
             _tachometerDescriptor._circleOTransform.GetComponent<Image>().fillAmount = circleSectorAngle / 360;
             previousRot.z -= circleSectorAngle;
             _tachometerDescriptor._circleRTransform.SetPositionAndRotation(_tachometerDescriptor._circleRTransform.position, Quaternion.Euler(previousRot));
 
-            circleSectorAngle = _sectorAngle * (val4 - val3);
+            circleSectorAngle = _sectorAngle * (maxValue - redValue);
             _tachometerDescriptor._circleRTransform.GetComponent<Image>().fillAmount = circleSectorAngle / 360;
         }
         #endregion

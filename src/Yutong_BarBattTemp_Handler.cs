@@ -34,27 +34,27 @@ namespace TellaDor.HUD
             }
         }
 
-        public void SetBattLevel(float _value)
+        public void SetBattLevel(float value)
         {
             if (_descriptor.battSquares.Length > 0)
             {
-                int k = Mathf.RoundToInt(_value / battSquareValue);
+                int k = Mathf.RoundToInt(value / battSquareValue);
 
                 foreach (Image battSprite in _descriptor.battSquares)
                 {
                     SetActive(battSprite, false);
                 }
                 SetActive(_descriptor.battSquares[k], true);
-                _descriptor.battSlider.value = _value;
-                _descriptor.battLevelText.text = (_value * 100).ToString("F0") + "%";
+                _descriptor.battSlider.value = value;
+                _descriptor.battLevelText.text = (value * 100).ToString("F0") + "%";
             }
         }
 
-        public void SetBattTemp(float _value)
+        public void SetBattTemp(float value)
         {
             if (_descriptor.battTempSquares.Length > 0)
             {
-                int j = Mathf.Clamp(Mathf.RoundToInt(_value / battTempSquareValue), 0, _descriptor.battTempSquares.Length - 1);
+                int j = Mathf.Clamp(Mathf.RoundToInt(value / battTempSquareValue), 0, _descriptor.battTempSquares.Length - 1);
 
                 foreach (Image battTempSprite in _descriptor.battTempSquares)
                 {

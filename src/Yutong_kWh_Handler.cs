@@ -9,28 +9,28 @@ namespace TellaDor.HUD
             _descriptor = descriptor;
         }
 
-        public void SetkWh_hValue(float _value)
+        public void SetkWh_hValue(float value)
         {
             if (_descriptor.kwh_hSlider != null && _descriptor.kwh_hText != null)
             {
-                _descriptor.kwh_hSlider.value = _value;
-                _descriptor.kwh_hText.text = _value.ToString("F2");
+                _descriptor.kwh_hSlider.value = value;
+                _descriptor.kwh_hText.text = value.ToString("F2");
             }
         }
 
-        public void SetkWh_kmValue(float _value)
+        public void SetkWh_kmValue(float value)
         {
             if (_descriptor.kwh_kmSlider != null && _descriptor.kwh_kmText != null)
             {
-                _descriptor.kwh_kmSlider.value = _value;
-                _descriptor.kwh_kmText.text = _value.ToString("F2");
+                _descriptor.kwh_kmSlider.value = value;
+                _descriptor.kwh_kmText.text = value.ToString("F2");
             }
         }
-        public void SetkWValue(float _value)
+        public void SetkWValue(float value)
         {
             if (_descriptor.kwSlider != null)
             {
-                _descriptor.kwSlider.value = _value;
+                _descriptor.kwSlider.value = value;
             }
         }
     }
