@@ -29,7 +29,7 @@ namespace TellaDor.HUD
             {
                 float value;
 
-                if (_descriptor.kwSlider != null && _descriptor.kwSlider != null)
+                if (_descriptor.kwSlider != null)
                 {
                     if (_telemetryService.TryGetValue(TelemetryId.EnginePower, out value))
                     {
