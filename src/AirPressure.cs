@@ -36,13 +36,13 @@ namespace TellaDor.HUD
             if (_descriptor.AirPressureMainNeedle.Pivot.IsNotNull())
             {
                 _coroutineService.StopCoroutine(this, _mainNeedleCoroutine);
-                _mainNeedleCoroutine = _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.AirPressureMainNeedle, () => { return value + _descriptor.MainNeedleOffset; ; }));
+                _mainNeedleCoroutine = _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.AirPressureMainNeedle, () => { return value + _descriptor.MainNeedleOffset; }));
             }
 
             if (_descriptor.AirPressureSecondaryNeedle.Pivot.IsNotNull())
             {
                 _coroutineService.StopCoroutine(this, _secondaryNeedleCoroutine);
-                _secondaryNeedleCoroutine = _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.AirPressureSecondaryNeedle, () => { return value + _descriptor.SecondaryNeedleOffset;; }));
+                _secondaryNeedleCoroutine = _coroutineService.StartCoroutine(this, needleHandler.SimulatedRotation(_descriptor.AirPressureSecondaryNeedle, () => { return value + _descriptor.SecondaryNeedleOffset; }));
             }
         }
     }

@@ -111,9 +111,7 @@ namespace TellaDor.HUD
             if (percentage == 0)
                 return needle.MinValue;
 
-            int x = 1;
-
-            float fim = (float)(needle.MaxValue - needle.MinValue) / (x / (percentage/100));
+            float fim = (needle.MaxValue - needle.MinValue) / (1 / (percentage/100));
 
             return fim + needle.MinValue;
         }

@@ -113,13 +113,11 @@ namespace TellaDor.HUD
 
         private void SetTextValue(Text text, float value)
         {
-            float valueInKM = value;
-
             if (ObjectUtil.IsNull(text))
                 return;
             if (IsEngineRunning || IsInitialAnimation || (KeyState == 0 && !IsEngineRunning))
             {
-                _driverDisplay.SetKilometersTextValue(text, valueInKM);
+                _driverDisplay.SetKilometersTextValue(text, value);
             }
             else
             {

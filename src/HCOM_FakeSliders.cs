@@ -86,9 +86,7 @@ namespace TellaDor.HUD
             if (percentage == 0)
                 return 0;
 
-            int x = 1;
-
-            float fim = (float)(100) / (x / (percentage / 100));
+            float fim = 100 / (1 / (percentage / 100));
 
             return fim + 100;
         }
@@ -265,11 +263,9 @@ namespace TellaDor.HUD
         {
             if (_telemetryService.TryGetValue(TelemetryId.BrakePedal, out float result))
             {
-                var value = (float)result;
-
-                if (value != _brakePedal)
+                if (result != _brakePedal)
                 {
-                    _brakePedal = value;
+                    _brakePedal = result;
                     _fakeNeedles.SetBrakeNeedle(result, IsEngineRunning, _needleHandler);
                 }
             }
@@ -325,11 +321,9 @@ namespace TellaDor.HUD
         {
             if (_telemetryService.TryGetValue(TelemetryId.BrakePedal, out float result))
             {
-                var value = (float)result;
-
-                if (value != _brakePedal)
+                if (result != _brakePedal)
                 {
-                    _brakePedal = value;
+                    _brakePedal = result;
                     _fakeSliders.SetBrakeSlider(result, IsEngineRunning);
                 }
             }

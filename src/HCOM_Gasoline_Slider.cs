@@ -53,7 +53,7 @@ namespace TellaDor.HUD
 		protected override void SubscribeToBus()
 		{
 			base.SubscribeToBus();
-			if ((bool)_descriptor.gasolineSlider)
+			if (_descriptor.gasolineSlider)
 			{
 				databus.SubscribeOnChangeValue(DataBusKey.FillRate, OnFillRate);
 			}
@@ -62,7 +62,7 @@ namespace TellaDor.HUD
 		protected override void UnsubscribeToBus()
 		{
 			base.UnsubscribeToBus();
-			if ((bool)_descriptor.gasolineSlider)
+			if (_descriptor.gasolineSlider)
 			{
 				databus.UnsubscribeOnChangeValue(DataBusKey.FillRate, OnFillRate);
 			}
@@ -85,7 +85,7 @@ namespace TellaDor.HUD
 			base.KeyState = (int)dataBusObject.Value;
 			if (base.KeyState >= 0)
 			{
-				if ((bool)_descriptor.gasolineSlider)
+				if (_descriptor.gasolineSlider)
 				{
 					_gasolineHandler.SetFuelSlider(GetValue(DataBusKey.FillRate, 0f));
 				}

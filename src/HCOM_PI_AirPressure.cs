@@ -28,9 +28,8 @@ namespace TellaDor.HUD
 
         private void CheckBrakePressure()
         {
-            if (_telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.BrakePressure, out float value))
+            if (_telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.BrakePressure, out float brakePressure))
             {
-                var brakePressure = value;
                 if (brakePressure != _brakePressure)
                 {
                     _brakePressure = brakePressure;
@@ -104,7 +103,7 @@ namespace TellaDor.HUD
 
         private void SetAirPressureNeedles()
         {
-            var telemetryValue = (float)_telemetryService.GetValue(TellaDor.Services.Telemetry.TelemetryId.BrakePressure);
+            var telemetryValue = _telemetryService.GetValue(TellaDor.Services.Telemetry.TelemetryId.BrakePressure);
             _airPressure.SetAirPressureNeedles(_needleHandler, telemetryValue);
         }
     }

@@ -25,9 +25,8 @@ namespace TellaDor.HUD
 
         private void CheckBrakePressure()
         {
-            if (_telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.BrakePressure, out float value))
+            if (_telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.BrakePressure, out float brakePressure))
             {
-                var brakePressure = value;
                 if (brakePressure != _brakePressure)
                 {
                     _brakePressure = brakePressure;
@@ -101,7 +100,7 @@ namespace TellaDor.HUD
 
         private void SetAirPressureNeedles()
         {
-            var telemetryValue = (float)_telemetryService.GetValue(TellaDor.Services.Telemetry.TelemetryId.BrakePressure);
+            var telemetryValue = _telemetryService.GetValue(TellaDor.Services.Telemetry.TelemetryId.BrakePressure);
             _airPressure.SetAirPressureNeedles(telemetryValue);
         }
     }

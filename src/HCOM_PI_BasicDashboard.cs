@@ -22,8 +22,7 @@ namespace TellaDor.HUD
 				this.basicDashboardHandler.RemoveController(false, base.gameObject);
 				return;
 			}
-			string language;
-			this._configuration.TryGetValue<string>("Configuration_Language", out language);
+			this._configuration.TryGetValue<string>("Configuration_Language", out string language);
 			if (language != null && language.ToLower().Equals("en-us"))
 			{
 				this.basicDashboardDescriptor.velocity.UnitsText.text = "MPH";
@@ -34,12 +33,12 @@ namespace TellaDor.HUD
 				this.CheckTelemetry();
 				return;
 			}
-			this._telemetryService.OnServiceReady += new ServiceReady(this.OnServiceReady);
+			this._telemetryService.OnServiceReady += this.OnServiceReady;
 		}
 
 		private void OnServiceReady(IService service)
 		{
-			this._telemetryService.OnServiceReady -= new ServiceReady(this.OnServiceReady);
+			this._telemetryService.OnServiceReady -= this.OnServiceReady;
 			this.CheckTelemetry();
 		}
 
@@ -70,7 +69,7 @@ namespace TellaDor.HUD
 		{
 			if (this._telemetryService.GetValue(TelemetryId.MotorStatus) == 1f)
 			{
-				int automaticGear = this._telemetryService.ContainsId(TelemetryId.IsAutomatic) ? ((int)this._telemetryService.GetValue(TelemetryId.AutomaticGear)) : -99;
+				int automaticGear = this._telemetryService.ContainsId(TelemetryId.IsAutomatic) ? ((int)this._telemetryService.GetValue(TelemetryId.AutomaticGear)) : NO_GEAR;
 				this.basicDashboardHandler.SetAutomaticGear(this.basicDashboardDescriptor.gears, automaticGear);
 				this.SetGear();
 				this.SetRetarder();

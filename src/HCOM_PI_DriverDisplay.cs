@@ -83,12 +83,11 @@ namespace TellaDor.HUD
 
         private void SetTextValue(Text text, float value)
         {
-            float valueInKM = value;
             if (ObjectUtil.IsNull(text))
                 return;
             if (IsEngineRunning || IsInitialAnimation || (KeyState == 0 && !IsEngineRunning))
             {
-                _driverDisplay.SetKilometersTextValue(text, valueInKM);
+                _driverDisplay.SetKilometersTextValue(text, value);
             }
             else
             {
@@ -114,7 +113,7 @@ namespace TellaDor.HUD
 
         private void OnOdometer(float data)
         {
-            float odometer = (float)data;
+            float odometer = data;
             if (_isUSA)
                 odometer *= 0.6214f;
             if (ObjectUtil.IsNotNull(_descriptor.OdometerText))
@@ -151,7 +150,7 @@ namespace TellaDor.HUD
 
         private void OnDistanceTraveled(float data)
         {
-            float distanceTraveled = (float)data;
+            float distanceTraveled = data;
             if (_isUSA)
                 distanceTraveled *= 0.6214f;
             if (ObjectUtil.IsNotNull(_descriptor.DistanceTraveledText))
@@ -160,7 +159,7 @@ namespace TellaDor.HUD
 
         private void OnAverageVelocity(float data)
         {
-            float velocity = (float)data;
+            float velocity = data;
             if (_isUSA)
                 velocity *= 0.6214f;
             if (ObjectUtil.IsNotNull(_descriptor.AverageDistanceText))

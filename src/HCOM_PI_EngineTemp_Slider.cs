@@ -73,7 +73,7 @@ namespace TellaDor.HUD
 			base.KeyState = keyState;
 			if (base.KeyState >= 0)
 			{
-				if ((bool)_descriptor.engineTempSlider && _telemetryService.TryGetValue(TelemetryId.EngineTemperature, out var result))
+				if (_descriptor.engineTempSlider && _telemetryService.TryGetValue(TelemetryId.EngineTemperature, out var result))
 				{
 					_engineTempHandler.SetEngineTempSlider(result);
 				}
@@ -95,7 +95,7 @@ namespace TellaDor.HUD
 
 		private void CheckValues()
 		{
-			if ((bool)_descriptor.engineTempSlider && _telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.EngineTemperature, out var result) && _engineTemp != result)
+			if (_descriptor.engineTempSlider && _telemetryService.TryGetValue(TelemetryId.EngineTemperature, out var result) && _engineTemp != result)
 			{
 				_engineTemp = result;
 				OnEngineTemp(result);

@@ -64,7 +64,7 @@ namespace TellaDor.HUD
 
 		private void CheckValues()
 		{
-			if (_descriptor.gasolineImages.totalImages.Length != 0 && _telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.FillRate, out var result) && _fillRate != result)
+			if (_descriptor.gasolineImages.totalImages.Length != 0 && _telemetryService.TryGetValue(TelemetryId.FillRate, out var result) && _fillRate != result)
 			{
 				_fillRate = result;
 				OnFillRate(result);

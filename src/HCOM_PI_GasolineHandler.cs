@@ -100,11 +100,11 @@ namespace TellaDor.HUD
 			base.KeyState = keyState;
 			if (base.KeyState >= 0)
 			{
-				if ((bool)_descriptor.FuelNeedle.Pivot)
+				if (_descriptor.FuelNeedle.Pivot)
 				{
 					_gasolineHandler.SetFuelNeedle(NeedleValueFor(TelemetryId.FillRate));
 				}
-				if ((bool)_descriptor.EngineTemperatureNeedle.Pivot)
+				if (_descriptor.EngineTemperatureNeedle.Pivot)
 				{
 					_gasolineHandler.SetEngineTemperatureNeedle(NeedleValueFor(TelemetryId.EngineTemperature));
 				}
@@ -126,12 +126,12 @@ namespace TellaDor.HUD
 
 		private void CheckValues()
 		{
-			if ((bool)_descriptor.EngineTemperatureNeedle.Pivot && _telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.EngineTemperature, out var engineTemperature) && _engineTemperature != engineTemperature)
+			if (_descriptor.EngineTemperatureNeedle.Pivot && _telemetryService.TryGetValue(TelemetryId.EngineTemperature, out var engineTemperature) && _engineTemperature != engineTemperature)
 			{
 				_engineTemperature = engineTemperature;
 				OnEngineTemperature(engineTemperature);
 			}
-			if ((bool)_descriptor.FuelNeedle.Pivot && _telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.FillRate, out var fillRate) && _fillRate != fillRate)
+			if (_descriptor.FuelNeedle.Pivot && _telemetryService.TryGetValue(TelemetryId.FillRate, out var fillRate) && _fillRate != fillRate)
 			{
 				_fillRate = fillRate;
 				OnFillRate(fillRate);

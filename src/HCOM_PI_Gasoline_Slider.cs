@@ -73,7 +73,7 @@ namespace TellaDor.HUD
 			base.KeyState = keyState;
 			if (base.KeyState >= 0)
 			{
-				if ((bool)_descriptor.gasolineSlider && _telemetryService.TryGetValue(TelemetryId.FillRate, out var result))
+				if (_descriptor.gasolineSlider && _telemetryService.TryGetValue(TelemetryId.FillRate, out var result))
 				{
 					_gasolineHandler.SetFuelSlider(result);
 				}
@@ -95,7 +95,7 @@ namespace TellaDor.HUD
 
 		private void CheckValues()
 		{
-			if ((bool)_descriptor.gasolineSlider && _telemetryService.TryGetValue(TellaDor.Services.Telemetry.TelemetryId.FillRate, out var result) && _fillRate != result)
+			if (_descriptor.gasolineSlider && _telemetryService.TryGetValue(TelemetryId.FillRate, out var result) && _fillRate != result)
 			{
 				_fillRate = result;
 				OnFillRate(result);

@@ -62,8 +62,7 @@ namespace TellaDor.HUD
 
 		private void CheckValues()
 		{
-			float engineTemperature;
-			if (this._descriptor.heatingSlider != null && this._telemetryService.TryGetValue(TelemetryId.EngineTemperature, out engineTemperature) && this._engineTemperature != engineTemperature)
+			if (this._descriptor.heatingSlider != null && this._telemetryService.TryGetValue(TelemetryId.EngineTemperature, out float engineTemperature) && this._engineTemperature != engineTemperature)
 			{
 				this._engineTemperature = engineTemperature;
 				this.OnEngineTemperature(engineTemperature);

@@ -69,8 +69,7 @@ namespace TellaDor.HUD
         {
             if (IsEngineRunning || KeyState == 0 && !IsEngineRunning)
             {
-                int n = (int)value;
-                _handler.SetRetarder(n);
+                _handler.SetRetarder((int)value);
                 return;
             }
             _handler.ShutDownRetarder();
@@ -80,8 +79,7 @@ namespace TellaDor.HUD
         {
             if (IsEngineRunning || KeyState == 0 && !IsEngineRunning)
             {
-                var n = (int)value;
-                _handler.SetRetarderTorque(n > 0);
+                _handler.SetRetarderTorque((int)value > 0);
                 return;
             }
             _handler.SetRetarderTorque(false);

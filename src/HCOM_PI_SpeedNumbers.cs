@@ -18,12 +18,12 @@ namespace TellaDor.HUD
 				this.CheckTelemetry();
 				return;
 			}
-			this._telemetryService.OnServiceReady += new ServiceReady(this.OnServiceReady);
+			this._telemetryService.OnServiceReady += this.OnServiceReady;
 		}
 
 		private void OnServiceReady(IService service)
 		{
-			this._telemetryService.OnServiceReady -= new ServiceReady(this.OnServiceReady);
+			this._telemetryService.OnServiceReady -= this.OnServiceReady;
 			this.CheckTelemetry();
 		}
 
@@ -35,8 +35,7 @@ namespace TellaDor.HUD
 				UnityEngine.Object.Destroy(base.gameObject);
 				return;
 			}
-			string language;
-			this._configuration.TryGetValue<string>("Configuration_Language", out language);
+			this._configuration.TryGetValue<string>("Configuration_Language", out string language);
 			if (language != null && language.ToLower().Equals("en-us"))
 			{
 				this._isUSA = true;
@@ -65,7 +64,7 @@ namespace TellaDor.HUD
 		{
 			if (this._telemetryService.GetValue(TelemetryId.MotorStatus) == 1f)
 			{
-				float speed = (float)Mathf.RoundToInt(this._telemetryService.GetValue(TelemetryId.Velocity));
+				float speed = Mathf.RoundToInt(this._telemetryService.GetValue(TelemetryId.Velocity));
 				if (this._isUSA)
 				{
 					speed *= 0.6214f;
@@ -82,7 +81,7 @@ namespace TellaDor.HUD
 				}
 				else
 				{
-					float speed = (float)Mathf.RoundToInt(this._telemetryService.GetValue(TelemetryId.Velocity));
+					float speed = Mathf.RoundToInt(this._telemetryService.GetValue(TelemetryId.Velocity));
 					if (this._isUSA)
 					{
 						speed *= 0.6214f;

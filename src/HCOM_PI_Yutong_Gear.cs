@@ -78,8 +78,7 @@ namespace TellaDor.HUD
         protected override void Update()
         {
             base.Update();
-            float value;
-            if (_telemetryService.TryGetValue(TelemetryId.AutomaticGear, out value))
+            if (_telemetryService.TryGetValue(TelemetryId.AutomaticGear, out float value))
             {
                 int gear = (int)value;
                 if (AutomaticGear != gear)

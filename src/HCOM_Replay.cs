@@ -27,11 +27,11 @@ namespace TellaDor.HUD
 			this.replayDescriptor.playButton.gameObject.SetActive(true);
 			this.replayDescriptor.pauseButton.gameObject.SetActive(false);
 			this.RefreshTime();
-			this._sceneReplayService.OnReplayProgress += new ReplayProgress(this.HandleOnSceneReplayProgress);
-			this.replayDescriptor.slider.OnChangeValue += new Action(this.OnChangeValueSlider);
-			this.replayDescriptor.slider.OnClick += new Action(this.HandleOnClick);
-			this.replayDescriptor.playButton.OnClickButton += new Action(this.OnClickPlayButton);
-			this.replayDescriptor.pauseButton.OnClickButton += new Action(this.OnClickPauseButton);
+			this._sceneReplayService.OnReplayProgress += this.HandleOnSceneReplayProgress;
+			this.replayDescriptor.slider.OnChangeValue += this.OnChangeValueSlider;
+			this.replayDescriptor.slider.OnClick += this.HandleOnClick;
+			this.replayDescriptor.playButton.OnClickButton += this.OnClickPlayButton;
+			this.replayDescriptor.pauseButton.OnClickButton += this.OnClickPauseButton;
 		}
 
 		private void HandleOnSceneReplayProgress(float replayIndex)
@@ -83,7 +83,6 @@ namespace TellaDor.HUD
 				this.replayDescriptor.slider.value = this._sceneReplayService.CurrentReplayNormalized;
 				yield return yieldInstruction;
 			}
-			yield break;
 		}
 
 		private void RefreshTime()
@@ -93,13 +92,13 @@ namespace TellaDor.HUD
 
 		private void OnDisable()
 		{
-			this.replayDescriptor.slider.OnChangeValue -= new Action(this.OnChangeValueSlider);
-			this.replayDescriptor.playButton.OnClickButton -= new Action(this.OnClickPlayButton);
-			this.replayDescriptor.slider.OnClick -= new Action(this.HandleOnClick);
-			this.replayDescriptor.pauseButton.OnClickButton -= new Action(this.OnClickPauseButton);
+			this.replayDescriptor.slider.OnChangeValue -= this.OnChangeValueSlider;
+			this.replayDescriptor.playButton.OnClickButton -= this.OnClickPlayButton;
+			this.replayDescriptor.slider.OnClick -= this.HandleOnClick;
+			this.replayDescriptor.pauseButton.OnClickButton -= this.OnClickPauseButton;
 			if (this._sceneReplayService != null)
 			{
-				this._sceneReplayService.OnReplayProgress -= new ReplayProgress(this.HandleOnSceneReplayProgress);
+				this._sceneReplayService.OnReplayProgress -= this.HandleOnSceneReplayProgress;
 			}
 		}
 

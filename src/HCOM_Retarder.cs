@@ -58,8 +58,7 @@ namespace TellaDor.HUD
         {
             if (IsEngineRunning || KeyState == 0 && !IsEngineRunning)
             {
-                int n = (int)obj.Value;
-                _handler.SetRetarder(n);
+                _handler.SetRetarder((int)obj.Value);
                 return;
             }
             _handler.ShutDownRetarder();
@@ -69,8 +68,7 @@ namespace TellaDor.HUD
         {
             if (IsEngineRunning || KeyState == 0 && !IsEngineRunning)
             {
-                var n = (int)obj.Value;
-                _handler.SetRetarderTorque(n > 0);
+                _handler.SetRetarderTorque((int)obj.Value > 0);
                 return;
             }
             _handler.SetRetarderTorque(false);
